@@ -1,0 +1,12 @@
+namespace Proxy
+{
+    public static class ApiUrl 
+    {
+        /// <summary>
+        /// Every endpoint path in the proxies is appended to this base, so it must keep its
+        /// trailing slash.
+        /// </summary>
+        public static string URL {get {return "https://api.service.example/";}}
+        public static string AdminUrl {get {return "https://api.service.example/admin/";}}
+    }
+}

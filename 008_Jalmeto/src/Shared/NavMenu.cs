@@ -1,0 +1,90 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
+using System;
+using System.Threading.Tasks;
+
+namespace Jalmeto.Shared
+{
+    /// <summary>
+    /// Side menu with one link per section; it highlights the link whose absolute URI equals the
+    /// current one.
+    /// </summary>
+    public class NavMenu : ComponentBase
+    {
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            __builder.OpenElement(0, "nav");
+            __builder.AddAttribute(1, "class", "style-scrollbar col-4 col-sm-4 col-md-2 d-sm-block sidebar");
+            __builder.OpenElement(2, "ul");
+            __builder.AddAttribute(3, "class", "nav nav-pills flex-column");
+            __builder.OpenElement(4, "li");
+            __builder.AddAttribute(5, "class", "nav-item");
+            __builder.OpenElement(6, "a");
+            // The comparison is exact string equality, so a query string, a fragment or a trailing
+            // slash makes no link active.
+            __builder.AddAttribute(7, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString() ? "nav-link active" : "nav-link");
+            __builder.AddAttribute(8, "href", "/");
+            __builder.AddMarkupContent(9, "<img class=\"img-fluid rounded-circle\" src=\"assets/starbound.png\" alt=\"starbound\">\r\n        Starbound");
+            // Only the Starbound link carries the screen-reader "(current)" text, whatever page is
+            // shown.
+            __builder.AddMarkupContent(10, "<span class=\"sr-only\">(current)</span>");
+            __builder.CloseElement();
+            __builder.CloseElement();
+            __builder.AddMarkupContent(11, "\r\n    ");
+            __builder.OpenElement(12, "li");
+            __builder.AddAttribute(13, "class", "nav-item");
+            __builder.OpenElement(14, "a");
+            __builder.AddAttribute(15, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString() ? "nav-link active" : "nav-link");
+            __builder.AddAttribute(16, "href", "/terraria");
+            __builder.AddMarkupContent(17, "<img class=\"img-fluid rounded-circle\" src=\"assets/terraria.png\" alt=\"terraria\">\r\n        Terraria");
+            __builder.CloseElement();
+            __builder.CloseElement();
+            __builder.AddMarkupContent(18, "\r\n    ");
+            __builder.OpenElement(19, "li");
+            __builder.AddAttribute(20, "class", "nav-item");
+            __builder.OpenElement(21, "a");
+            __builder.AddAttribute(22, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString() ? "nav-link active" : "nav-link");
+            __builder.AddAttribute(23, "href", "/cloud");
+            __builder.AddMarkupContent(24, "<img class=\"img-fluid rounded-circle\" src=\"assets/cloud.png\" alt=\"cloud\">\r\n        Cloud");
+            __builder.CloseElement();
+            __builder.CloseElement();
+            __builder.AddMarkupContent(25, "\r\n    ");
+            __builder.OpenElement(26, "li");
+            __builder.AddAttribute(27, "class", "nav-item");
+            __builder.OpenElement(28, "a");
+            __builder.AddAttribute(29, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString() ? "nav-link active" : "nav-link");
+            __builder.AddAttribute(30, "href", "/ycl");
+            __builder.AddMarkupContent(31, "<img class=\"img-fluid rounded-circle\" src=\"assets/ycl.png\" alt=\"ygopromulti\">\r\n        Ygopro Multi");
+            __builder.CloseElement();
+            __builder.CloseElement();
+            __builder.CloseElement();
+            __builder.CloseElement();
+        }
+
+        /// <summary>
+        /// The handler is added on the first render only, so it is attached once per component
+        /// instance.
+        /// </summary>
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            // This awaits an empty task so the method has an await; it adds a thread-pool hop and
+            // no work.
+            await Task.Run(() => { });
+            if (firstRender)
+            {
+                MyNavigationManager.LocationChanged += LocationChanged;
+            }
+        }
+
+        /// <summary>
+        /// Without this re-render the active highlight would stay on the previous link, because
+        /// this component's parameters do not change when the location changes.
+        /// </summary>
+        private void LocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            StateHasChanged();
+        }
+
+        [Inject] private NavigationManager MyNavigationManager { get; set; }
+    }
+}
