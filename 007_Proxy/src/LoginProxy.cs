@@ -37,7 +37,7 @@ namespace Proxy
             // The body is parsed whatever the status, so a failed login may yield a null token or
             // throw on an unexpected shape.
             string result = await response.Content.ReadAsStringAsync();
-            TokenModel model = JsonSerializer.Deserialize<TokenModel>(result, null);
+            TokenModel model = JsonSerializer.Deserialize<TokenModel>(result, (JsonSerializerOptions)null);
             return model.token;
         }
 

@@ -63,7 +63,7 @@ namespace Jalmeto
             services.AddSingleton<IFIleBrowse, FileBrowser>();
             services.AddSingleton<IInstance, Instance>();
             services.AddSingleton<IBackupServer, BackupServer>();
-            services.AddSingleton<IAutoUpdater, AutoUpdater>();
+            services.AddSingleton<IAutoUpdater, Updater.API.AutoUpdater>();
             services.AddSingleton<InstanceViewModels>();
             services.AddSingleton<YgoProViewModel>();
             services.AddSingleton<TerrariaViewModel>();

@@ -1,5 +1,4 @@
 using Proxy.Models;
-using Proxy.Models.Connection;
 using System;
 using System.Threading.Tasks;
 using UserManagement.Models;

@@ -50,7 +50,7 @@ namespace UserManagement.Views
         /// A failed login leaves a null token there, but it is only persisted when the token is
         /// non-null.
         /// </summary>
-        public async void LoginClick()
+        public async Task LoginClick()
         {
 
             var config = _configService.CurrentConfig;

@@ -126,7 +126,7 @@ namespace UserManagement.Views
         /// Only the password is checked for emptiness. The e-mail is passed to Register as it is,
         /// even if null or empty.
         /// </summary>
-        private async void LoginClick()
+        private async System.Threading.Tasks.Task LoginClick()
         {
             if (string.IsNullOrEmpty(password))
             {

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Net;
 using Core.Api;
-using Core.Base;
 using Easy.MessageHub;
 using NetworkManager;
 using Newtonsoft.Json;
@@ -103,6 +102,7 @@ namespace Terraria.ViewModel
                         _configService.CurrentConfig.UpdateDate.Add("tModLoader", rel.UpdatedAt);
                         _configService.SetConfig();
                         
+                        Directory.CreateDirectory(Path.GetDirectoryName(path));
                         await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
                         // A file whose SHA256 differs from the asset digest is deleted and not
                         // unpacked.
@@ -111,12 +111,10 @@ namespace Terraria.ViewModel
                             File.Delete(path);
                             return;
                         }
-                        await Decompression.UnzipFileAsync(path, path, Path.GetFileNameWithoutExtension(path));
+                        await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/", Path.GetFileNameWithoutExtension(path));
                         return;   
                     }
-                    // Only the day of the month is compared, so a release updated on the 3rd of a
-                    // later month counts as already installed.
-                    if (DateTime.Parse(_configService.CurrentConfig.UpdateDate["tModLoader"]).Day == rel.UpdatedAt.Day)
+                    if (_configService.CurrentConfig.UpdateDate["tModLoader"] == rel.UpdatedAt)
                     {
                         return;
                     }
@@ -124,15 +122,14 @@ namespace Terraria.ViewModel
                     _configService.CurrentConfig.UpdateDate["tModLoader"] = rel.UpdatedAt;
                     _configService.SetConfig();
                     
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
                     await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
                     if (!Verif_hash.check(assets.Digest, path, "SHA256"))
                     {
                         File.Delete(path);
                         return;
                     }
-                    // This unpack extracts into the ModPack cache folder, while the first-install
-                    // branch passes the archive path as the target.
-                    Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path)).RunSynchronously();
+                    await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path));
 
                 }
             }
@@ -224,7 +221,7 @@ namespace Terraria.ViewModel
                 
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 {
-                    pb = new ProcessManager(DirectoryManagement.GetTerrariaDirectory + "tModLoader" + " " + "/" + "tModLoader");
+                    pb = new ProcessManager(DirectoryManagement.GetTerrariaDirectory + "tModLoader/tModLoader");
                 }
                 else if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {

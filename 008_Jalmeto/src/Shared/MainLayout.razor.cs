@@ -6,12 +6,8 @@ using YgoProPatcher;
 using Core.Shared.Dialogue;
 using Microsoft.JSInterop;
 using Easy.MessageHub;
-using Core.JS;
-using Core;
 using Sentry;
-using Core.Models.Patch;
 using Core.Shared;
-using Core.Extension;
 using Microsoft.AspNetCore.Components.Web;
 
 namespace Jalmeto.Shared

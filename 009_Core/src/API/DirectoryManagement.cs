@@ -15,6 +15,7 @@ namespace Core.API
         public static String GetInstanceDirectory { get { return GetApplicationRoot + "/instances/"; } }
         public static String GetTerrariaDirectory { get { return GetApplicationRoot + "/Terraria/"; } }
         public static String GetTempFolder { get { return GetApplicationRoot + "/temp/"; } }
+        public static String GetCacheDirectory { get { return GetApplicationRoot + "/cache/"; } }
         /// <summary>
         /// Every read rebuilds the path under LocalApplicationData and creates the folder if it is
         /// absent, so callers may rely on it existing.

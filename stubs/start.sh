@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Starts the launcher on http://127.0.0.1:5000 with its stand-ins (see README):
+# the web services stand-in (stubs/api) on 127.0.0.1:8765, and stubs/bin on PATH.
+set -u
+root=$(cd "$(dirname "$0")/.." && pwd)
+port=${STUB_PORT:-8765}
+files=${STUB_FILES:-$root/stubs/api/files}
+mkdir -p "$files"
+
+export JALMETO_API_URL=${JALMETO_API_URL:-http://127.0.0.1:$port/api/}
+export JALMETO_STARBOUND_URL=${JALMETO_STARBOUND_URL:-http://127.0.0.1:$port/files/starbound/version.json}
+export GITHUB_API_URL=${GITHUB_API_URL:-http://127.0.0.1:$port/github/}
+export DISCORD_API_URL=${DISCORD_API_URL:-http://127.0.0.1:$port/discord/}
+export DISCORD_CHANNEL_ID=${DISCORD_CHANNEL_ID:-100}
+export DISCORD_BOT_TOKEN=${DISCORD_BOT_TOKEN:-stub-bot-token}
+export PATH="$root/stubs/bin:$PATH"
+
+python3 "$root/stubs/api/server.py" --port "$port" --data "${STUB_DATA:-$root/stubs/api/data.json}" --files "$files" &
+pids=$!
+trap 'kill $pids 2>/dev/null' EXIT
+sleep 1
+dotnet run --project "$root/008_Jalmeto/src" "$@"
