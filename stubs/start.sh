@@ -5,7 +5,7 @@ set -u
 root=$(cd "$(dirname "$0")/.." && pwd)
 port=${STUB_PORT:-8765}
 files=${STUB_FILES:-$root/stubs/api/files}
-mkdir -p "$files"
+[ -f "$files/starbound/version.json" ] || python3 "$root/stubs/api/demo_files.py" "$files" "http://127.0.0.1:$port/"
 
 export JALMETO_API_URL=${JALMETO_API_URL:-http://127.0.0.1:$port/api/}
 export JALMETO_STARBOUND_URL=${JALMETO_STARBOUND_URL:-http://127.0.0.1:$port/files/starbound/version.json}
