@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Bunit;
 using Jalmeto;
 using Xunit;
 
@@ -48,12 +49,48 @@ namespace Jalmeto.Tests
     }
 
     /// <summary>
+    /// bUnit context over the launcher's services, with the page inside MainLayout as the router
+    /// puts it.
+    /// </summary>
+    public abstract class LauncherContext : Bunit.BunitContext
+    {
+        protected LauncherContext()
+        {
+            Services.AddFallbackServiceProvider(Launcher.Services());
+            JSInterop.Mode = Bunit.JSRuntimeMode.Loose;
+            AddAuthorization();
+        }
+
+        protected Bunit.IRenderedComponent<Jalmeto.Shared.MainLayout> RenderPage<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
+        {
+            var layout = Render<Jalmeto.Shared.MainLayout>(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b =>
+            {
+                b.OpenComponent<TPage>(0);
+                b.CloseComponent();
+            })));
+            layout.WaitForAssertion(() => Xunit.Assert.NotNull(layout.Instance.MessageList));
+            return layout;
+        }
+    }
+
+    /// <summary>
     /// Runs stubs/api/server.py on a free port with the given data file and files folder.
     /// </summary>
     public sealed class StubServer : IDisposable
     {
         private readonly Process _process;
         public string Url { get; }
+        public System.Collections.Concurrent.ConcurrentQueue<string> Lines { get; } = new();
+
+        /// <summary>
+        /// A server over data written to a temporary file, with an empty files folder unless one is given.
+        /// </summary>
+        public static StubServer With(string json, string files = null)
+        {
+            string data = Path.GetTempFileName();
+            File.WriteAllText(data, json);
+            return new StubServer(data, files ?? Directory.CreateTempSubdirectory().FullName);
+        }
 
         public StubServer(string data, string files)
         {
@@ -65,8 +102,10 @@ namespace Jalmeto.Tests
             });
             string line = _process.StandardOutput.ReadLine();
             Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
-            _process.OutputDataReceived += (_, _) => { };
-            _process.BeginOutputReadLine();
+            new System.Threading.Thread(() =>
+            {
+                while (_process.StandardOutput.ReadLine() is string next) Lines.Enqueue(next);
+            }) { IsBackground = true }.Start();
         }
 
         public void Dispose()

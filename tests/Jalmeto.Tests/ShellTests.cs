@@ -19,22 +19,14 @@ namespace Jalmeto.Tests
     /// <summary>
     /// Start-up jobs: the layout's language select and the dialogs it hosts.
     /// </summary>
-    public class ShellTests : BunitContext
+    public class ShellTests : LauncherContext
     {
-        public ShellTests()
-        {
-            Services.AddFallbackServiceProvider(Launcher.Services());
-            JSInterop.Mode = JSRuntimeMode.Loose;
-            AddAuthorization();
-        }
-
         [Fact]
         public void LanguageSelectSwitchesSavesAndReloads()
         {
-            var layout = Render<MainLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "page"))));
+            var layout = RenderPage<Jalmeto.Pages.AdminMenu>();
             var translattor = Services.GetRequiredService<Translattor>();
             Assert.Equal("Connexion", translattor.GetTranslatte("Login/Login"));
-            layout.WaitForAssertion(() => Assert.NotNull(layout.Instance.MessageList));
 
             layout.Find("select").Change("English");
 
@@ -42,7 +34,7 @@ namespace Jalmeto.Tests
             Assert.Equal("EN", (string)JObject.Parse(File.ReadAllText(DirectoryManagement.GetConfigPath))["lngInterface"]);
             var navigation = Services.GetRequiredService<BunitNavigationManager>();
             Assert.True(navigation.History.First().Options.ForceLoad);
-            Assert.Contains("Log in", Render<MainLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "page")))).Markup);
+            Assert.Contains("Log in", RenderPage<Jalmeto.Pages.AdminMenu>().Markup);
         }
 
         [Fact]
@@ -68,7 +60,7 @@ namespace Jalmeto.Tests
         public async Task DialogAnsweredThroughItsControl()
         {
             var hub = Services.GetRequiredService<MessageHub>();
-            var layout = Render<MainLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "page"))));
+            var layout = RenderPage<Jalmeto.Pages.AdminMenu>();
 
             Task<bool> confirm = new AskConfirm(hub).ShowMessage("Title", "Restore?");
             layout.WaitForAssertion(() => Assert.Contains("Restore?", layout.Markup));

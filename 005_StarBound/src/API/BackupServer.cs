@@ -33,10 +33,10 @@ namespace StarBound.API
 
         public async Task<List<BackupModel>> ListSave()
         {
-            // The proxy result must not be null or OrderBy throws. OrderBy is a stable sort, so
-            // equal aliases keep the proxy's order. The default string comparer puts null aliases
-            // first and is culture-sensitive.
-            return (await _proxy.GetSave(_config.CurrentConfig.token)).OrderBy(x => x.alias).ToList();
+            // A failed call gives null, which the caller reads as a lost session. OrderBy is a
+            // stable sort, so equal aliases keep the proxy's order. The default string comparer
+            // puts null aliases first and is culture-sensitive.
+            return (await _proxy.GetSave(_config.CurrentConfig.token))?.OrderBy(x => x.alias).ToList();
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ namespace StarBound.Views
                 {
                     return "Station " + name.Split("_")[1].Split("-")[0] + " " + name.Split("_")[1].Split("-")[1].Substring(0, 4);
                 }
-                if (name.Split("-")[1] == "playerstation")
+                if (name.Split("-").ElementAtOrDefault(1) == "playerstation")
                 {
                     return "Station player " + name.Split("_")[1].Split("-")[1].Substring(0, 4);
                 }
