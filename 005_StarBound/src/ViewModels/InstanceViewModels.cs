@@ -91,6 +91,10 @@ namespace StarBound.ViewModels
                     return false;
                 }
                 var file = _instance.GetLogPath(GetPathInstance(day));
+                if (!Directory.Exists(file))
+                {
+                    Directory.CreateDirectory(file);
+                }
                 ProcessManager processManager = new ProcessManager(file);
                 processManager.OpenExplorer();
             }
