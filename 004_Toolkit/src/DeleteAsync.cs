@@ -15,6 +15,8 @@ namespace Toolkit
         /// <param name="timeout">maximum time in milliseconds to wait for the deletion</param>
         public static void Folder(string filepath, int timeout = 30000)
         {
+            // A trailing separator would make the watcher watch the folder itself, not its parent.
+            filepath = Path.TrimEndingDirectorySeparator(filepath);
             using var watcher = new FileSystemWatcher(Path.GetDirectoryName(filepath), Path.GetFileName(filepath));
             using var mre = new ManualResetEventSlim();
             watcher.EnableRaisingEvents = true;

@@ -102,9 +102,11 @@ namespace Jalmeto.Tests
             });
             string line = _process.StandardOutput.ReadLine();
             Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
+            var output = _process.StandardOutput;
             new System.Threading.Thread(() =>
             {
-                while (_process.StandardOutput.ReadLine() is string next) Lines.Enqueue(next);
+                try { while (output.ReadLine() is string next) Lines.Enqueue(next); }
+                catch (Exception) { } // the stream closes when the server is disposed
             }) { IsBackground = true }.Start();
         }
 
