@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using Jalmeto;
 using Xunit;
 
@@ -61,9 +62,16 @@ namespace Jalmeto.Tests
             AddAuthorization();
         }
 
+        /// <summary>
+        /// The layout first, until its dialog controls listen (LoadingControl keeps its token in
+        /// the config), then the page inside it, as a navigation does.
+        /// </summary>
         protected Bunit.IRenderedComponent<Jalmeto.Shared.MainLayout> RenderPage<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
         {
-            var layout = Render<Jalmeto.Shared.MainLayout>(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b =>
+            var layout = Render<Jalmeto.Shared.MainLayout>(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b => { })));
+            var config = Services.GetRequiredService<Core.API.IConfigService>();
+            for (int i = 0; i < 250 && config.DownloadGuiid == Guid.Empty; i++) System.Threading.Thread.Sleep(20);
+            layout.Render(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b =>
             {
                 b.OpenComponent<TPage>(0);
                 b.CloseComponent();
