@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the launcher on http://127.0.0.1:5000 with its stand-ins (see README):
-# the web services stand-in (stubs/api) on 127.0.0.1:8765, and stubs/bin on PATH.
+# the web services stand-in (stubs/api) on 127.0.0.1:8765, the Discord client stand-in
+# (stubs/discord) on $XDG_RUNTIME_DIR/discord-ipc-0, and stubs/bin on PATH.
 set -u
 root=$(cd "$(dirname "$0")/.." && pwd)
 port=${STUB_PORT:-8765}
@@ -14,9 +15,13 @@ export DISCORD_API_URL=${DISCORD_API_URL:-http://127.0.0.1:$port/discord/}
 export DISCORD_CHANNEL_ID=${DISCORD_CHANNEL_ID:-100}
 export DISCORD_BOT_TOKEN=${DISCORD_BOT_TOKEN:-stub-bot-token}
 export PATH="$root/stubs/bin:$PATH"
+# Its own folder, so a real Discord client's socket is never touched.
+export XDG_RUNTIME_DIR=$(mktemp -d)
 
 python3 "$root/stubs/api/server.py" --port "$port" --data "${STUB_DATA:-$root/stubs/api/data.json}" --files "$files" &
 pids=$!
+python3 "$root/stubs/discord/presence.py" "$XDG_RUNTIME_DIR" &
+pids="$pids $!"
 trap 'kill $pids 2>/dev/null' EXIT
 sleep 1
 dotnet run --project "$root/008_Jalmeto/src" "$@"

@@ -55,9 +55,14 @@ namespace Jalmeto.Tests
     /// </summary>
     public abstract class LauncherContext : Bunit.BunitContext
     {
+        /// <summary>
+        /// The program's own services, behind bUnit's (which adds its test doubles).
+        /// </summary>
+        protected IServiceProvider Program { get; } = Launcher.Services();
+
         protected LauncherContext()
         {
-            Services.AddFallbackServiceProvider(Launcher.Services());
+            Services.AddFallbackServiceProvider(Program);
             JSInterop.Mode = Bunit.JSRuntimeMode.Loose;
             AddAuthorization();
         }
@@ -87,6 +92,7 @@ namespace Jalmeto.Tests
     public sealed class StubServer : IDisposable
     {
         private readonly Process _process;
+        private bool _disposed;
         public string Url { get; }
         public System.Collections.Concurrent.ConcurrentQueue<string> Lines { get; } = new();
 
@@ -120,6 +126,8 @@ namespace Jalmeto.Tests
 
         public void Dispose()
         {
+            if (_disposed) return;
+            _disposed = true;
             _process.Kill();
             _process.Dispose();
         }
