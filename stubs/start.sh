@@ -24,4 +24,5 @@ python3 "$root/stubs/discord/presence.py" "$XDG_RUNTIME_DIR" &
 pids="$pids $!"
 trap 'kill $pids 2>/dev/null' EXIT
 sleep 1
-dotnet run --project "$root/008_Jalmeto/src" "$@"
+# With arguments, they are the command to run instead (e.g. node stubs/electron/main.js).
+if [ $# -gt 0 ]; then "$@"; else dotnet run --project "$root/008_Jalmeto/src"; fi

@@ -42,10 +42,10 @@ namespace Jalmeto.Tests
         /// The services of the program's own host (Program, Startup), over a new data folder; the
         /// host is built, not started.
         /// </summary>
-        public static IServiceProvider Services()
+        public static IServiceProvider Services(params string[] args)
         {
             NewDataFolder();
-            return Program.CreateHostBuilder(Array.Empty<string>()).Build().Services;
+            return Program.CreateHostBuilder(args).Build().Services;
         }
     }
 
@@ -58,10 +58,11 @@ namespace Jalmeto.Tests
         /// <summary>
         /// The program's own services, behind bUnit's (which adds its test doubles).
         /// </summary>
-        protected IServiceProvider Program { get; } = Launcher.Services();
+        protected IServiceProvider Program { get; }
 
-        protected LauncherContext()
+        protected LauncherContext(params string[] args)
         {
+            Program = Launcher.Services(args);
             Services.AddFallbackServiceProvider(Program);
             JSInterop.Mode = Bunit.JSRuntimeMode.Loose;
             AddAuthorization();
