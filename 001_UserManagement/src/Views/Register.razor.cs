@@ -156,9 +156,8 @@ namespace UserManagement.Views
 
                     
 
-                    // Setting allertMessage inside an async void handler relies on the event
-                    // callback's re-render. A failed registration shows inline, while a weak
-                    // password uses a dialog instead.
+                    // The event callback re-renders once this handler's task ends. A failed
+                    // registration shows inline, while a weak password uses a dialog instead.
                     allertMessage = L.GetTranslatte("Login/Error");
 
                 }
