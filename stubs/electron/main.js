@@ -72,8 +72,14 @@ io.on('connection', (client) => {
     client.on('register-app-window-all-closed-event', (id) => listeners.allClosed.add(id));
     client.on('appExit', (code) => quit(code));
 
-    client.on('register-autoUpdater-download-progress-event', (id) => listeners.progress.add(id));
-    client.on('register-autoUpdater-update-downloaded-event', (id) => listeners.downloaded.add(id));
+    client.on('register-autoUpdater-download-progress-event', (id) => {
+        listeners.progress.add(id);
+        say('update progress listened to');
+    });
+    client.on('register-autoUpdater-update-downloaded-event', (id) => {
+        listeners.downloaded.add(id);
+        say('update download listened to');
+    });
     client.on('autoUpdaterCheckForUpdatesAndNotify', (guid) => {
         say('update check: no update');
         client.emit('autoUpdaterCheckForUpdatesAndNotifyComplete' + guid, { updateInfo: { version: '1.0.0', files: [], releaseDate: new Date().toISOString() } });

@@ -137,6 +137,7 @@ namespace Jalmeto.Tests
         public void UpdateProgressShowsInTheLoadingControl()
         {
             var page = RenderPage<Jalmeto.Pages.AdminMenu>();
+            _host.WaitFor("update progress listened to");
             _host.Type("progress 42.5");
             page.WaitForAssertion(() => Assert.Contains("42.50 %", page.Markup), TimeSpan.FromSeconds(5));
             Assert.Contains("Mise à jour de Jalmeto", page.Markup);
