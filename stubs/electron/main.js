@@ -32,6 +32,7 @@ let nextWindow = 1;
 let socket = null;
 let pendingDialog = null;
 let launcher = null;
+let quitOnAllClosed = true;
 
 function emitAll(set, prefix, payload) {
     for (const id of set) socket.emit(prefix + id, payload);
@@ -42,15 +43,21 @@ function closeWindow(id) {
     say(`window ${id} closed`);
     socket.emit('browserWindow-closed' + id);
     socket.emit('BrowserWindowClosed', [...windows.keys()]);
-    if (windows.size === 0) emitAll(listeners.allClosed, 'app-window-all-closed');
+    if (windows.size === 0) {
+        emitAll(listeners.allClosed, 'app-window-all-closed');
+        if (quitOnAllClosed) quit(0);
+    }
 }
 
+// Like the real host, quitting ends the launcher's process too, after a moment for it to stop.
 function quit(code) {
-    say(`exit ${code}`);
-    setTimeout(() => {
-        if (launcher && launcher.exitCode === null) launcher.kill();
-        process.exit(code || 0);
-    }, 500);
+    say(`quit (${code})`);
+    if (!launcher || launcher.exitCode !== null) {
+        setTimeout(() => process.exit(code || 0), 200);
+        return;
+    }
+    const timer = setTimeout(() => launcher.kill(), 5000);
+    launcher.on('exit', () => clearTimeout(timer));
 }
 
 io.on('connection', (client) => {
@@ -70,6 +77,7 @@ io.on('connection', (client) => {
     client.on('browserWindowShow', (id) => say(`window ${id} shown`));
 
     client.on('register-app-window-all-closed-event', (id) => listeners.allClosed.add(id));
+    client.on('quit-app-window-all-closed-event', (quit) => { quitOnAllClosed = quit; });
     client.on('appExit', (code) => quit(code));
 
     client.on('register-autoUpdater-download-progress-event', (id) => {

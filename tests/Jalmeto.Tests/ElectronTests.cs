@@ -27,14 +27,14 @@ namespace Jalmeto.Tests
     /// </summary>
     public sealed class ElectronHost
     {
-        public static readonly Lazy<ElectronHost> Instance = new(() => new ElectronHost());
+        public static readonly Lazy<ElectronHost> Instance = new(() => new ElectronHost("--no-launch"));
         private readonly Process _process;
         public ConcurrentQueue<string> Lines { get; } = new();
         public string Port { get; }
 
-        private ElectronHost()
+        public ElectronHost(params string[] args)
         {
-            _process = Process.Start(new ProcessStartInfo("node", new[] { Path.Combine(Launcher.Root, "stubs/electron/main.js"), "--no-launch" })
+            _process = Process.Start(new ProcessStartInfo("node", new[] { Path.Combine(Launcher.Root, "stubs/electron/main.js") }.Concat(args))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
@@ -46,14 +46,16 @@ namespace Jalmeto.Tests
                 try { while (output.ReadLine() is string line) Lines.Enqueue(line); }
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => _process.Kill();
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => _process.Kill(true);
         }
+
+        public bool Ended => _process.WaitForExit(30000);
 
         public void Type(string line) => _process.StandardInput.WriteLine(line);
 
         public void WaitFor(string text, int times = 1)
         {
-            for (int i = 0; i < 300 && Lines.Count(l => l.Contains(text)) < times; i++) Thread.Sleep(50);
+            for (int i = 0; i < 600 && Lines.Count(l => l.Contains(text)) < times; i++) Thread.Sleep(50);
             Assert.True(Lines.Count(l => l.Contains(text)) >= times, text);
         }
     }
@@ -141,6 +143,26 @@ namespace Jalmeto.Tests
             _host.Type("progress 42.5");
             page.WaitForAssertion(() => Assert.Contains("42.50 %", page.Markup), TimeSpan.FromSeconds(5));
             Assert.Contains("Mise à jour de Jalmeto", page.Markup);
+        }
+    }
+
+    /// <summary>
+    /// The built launcher started by the Electron host stand-in, as users run it: both ways out
+    /// end the launcher's process.
+    /// </summary>
+    public class ElectronShellTests
+    {
+        [Theory]
+        [InlineData("close", "launcher ended (0)")]
+        [InlineData("downloaded", "quit and install the update")]
+        public void LauncherEndsWhenItsWindowClosesOrAnUpdateIsDownloaded(string command, string said)
+        {
+            Launcher.NewDataFolder();
+            var host = new ElectronHost("dotnet", Path.Combine(AppContext.BaseDirectory, "Jalmeto.dll"));
+            host.WaitFor("window 1 shown");
+            host.Type(command);
+            host.WaitFor(said);
+            Assert.True(host.Ended);
         }
     }
 }
