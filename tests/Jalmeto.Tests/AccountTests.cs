@@ -122,7 +122,7 @@ namespace Jalmeto.Tests
             Assert.Equal(new[] { "Alpha", "Zeta" }, (await backups.ListSave()).Select(b => b.alias));
             backups.SetAlias(1, "Base");
             backups.Restore(2);
-            for (int i = 0; i < 50 && !_stub.Lines.Any(l => l.Contains("backup 2 (b_4_5_6.world) restored")); i++) await Task.Delay(100);
+            Launcher.WaitUntil(() => _stub.Lines.Any(l => l.Contains("backup 2 (b_4_5_6.world) restored")));
             backups.DeletSave(2);
             await Task.Delay(500);
             Assert.Equal("Base", (await backups.ListSave()).Single().alias);

@@ -61,7 +61,7 @@ namespace Jalmeto.Tests
 
             Assert.StartsWith("presence: handshake", presence.StandardOutput.ReadLine());
             Assert.Contains("\"details\": \"Jalmeto Launcher\"", presence.StandardOutput.ReadLine());
-            for (int i = 0; i < 50 && Pending.MessageModels.Count == 0; i++) await Task.Delay(100);
+            Launcher.WaitUntil(() => Pending.MessageModels.Count > 0);
             presence.Kill();
 
             var (plain, embed) = (Pending.MessageModels[0], Pending.MessageModels[1]);

@@ -55,7 +55,7 @@ namespace Jalmeto.Tests
 
         public void WaitFor(string text, int times = 1)
         {
-            for (int i = 0; i < 600 && Lines.Count(l => l.Contains(text)) < times; i++) Thread.Sleep(50);
+            Launcher.WaitUntil(() => Lines.Count(l => l.Contains(text)) >= times, 30);
             Assert.True(Lines.Count(l => l.Contains(text)) >= times, text);
         }
     }

@@ -163,7 +163,7 @@ namespace Jalmeto.Tests
             Assert.Equal("./", (string)written["posixPathExtension"]);
             Assert.Null(written["repos"][0]["is_language"]);
             Assert.Null(written["urls"]);
-            for (int i = 0; i < 50 && Started.Length < 12; i++) await Task.Delay(100);
+            Launcher.WaitUntil(() => Started.Length >= 12);
             Assert.Equal("EDOPro\nEDOPro\n", Started);
         }
     }

@@ -42,6 +42,15 @@ namespace Jalmeto.Tests
         /// The services of the program's own host (Program, Startup), over a new data folder; the
         /// host is built, not started.
         /// </summary>
+        /// <summary>
+        /// Waits until the condition holds, at most the given number of seconds; the caller
+        /// asserts what it needs afterwards.
+        /// </summary>
+        public static void WaitUntil(Func<bool> condition, int seconds = 5)
+        {
+            for (int i = 0; i < seconds * 20 && !condition(); i++) System.Threading.Thread.Sleep(50);
+        }
+
         public static IServiceProvider Services(params string[] args)
         {
             NewDataFolder();
@@ -76,7 +85,7 @@ namespace Jalmeto.Tests
         {
             var layout = Render<Jalmeto.Shared.MainLayout>(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b => { })));
             var config = Services.GetRequiredService<Core.API.IConfigService>();
-            for (int i = 0; i < 250 && config.DownloadGuiid == Guid.Empty; i++) System.Threading.Thread.Sleep(20);
+            Launcher.WaitUntil(() => config.DownloadGuiid != Guid.Empty);
             layout.Render(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b =>
             {
                 b.OpenComponent<TPage>(0);

@@ -148,7 +148,7 @@ namespace Jalmeto.Tests
                 Path.Combine(local, "storage/"), Path.Combine(local, "mods"), Path.Combine(local, "storage/player"),
                 Path.Combine(_game, "storage/"), Path.Combine(_game, "mods"), Path.Combine(_game, "storage/player")
             };
-            WaitFor(() => File.ReadAllLines(log).Length == 6);
+            Launcher.WaitUntil(() => File.ReadAllLines(log).Length == 6);
             Assert.Equal(expected.OrderBy(p => p), File.ReadAllLines(log).OrderBy(p => p));
             Assert.True(Directory.Exists(Path.Combine(_game, "storage/player")));
         }
@@ -167,11 +167,6 @@ namespace Jalmeto.Tests
             Assert.False(await Services.GetRequiredService<InstanceViewModels>().StartInstance("w"));
             Assert.Equal("Starbound introuvable", asked);
             Assert.Equal("Starbound n'a pas été trouvé.", error);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++) System.Threading.Thread.Sleep(100);
         }
     }
 }
