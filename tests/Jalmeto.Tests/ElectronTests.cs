@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using Bunit;
 using Core.API;
 using Core.Api;
-using Core.Models;
-using Easy.MessageHub;
 using ElectronNET.API;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -128,11 +126,11 @@ namespace Jalmeto.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(game));
             File.WriteAllText(game, "");
             config.starboundExePath = "/nowhere/starbound";
-            var hub = Program.GetRequiredService<MessageHub>();
-            hub.Subscribe<AskWarningMessageModels>(m => Task.Delay(100).ContinueWith(_ => hub.Publish(new AskWarningMessageEndsModels { finish = true })));
+            var user = new DialogUser(Program);
             Answer(game);
             Assert.True(await Program.GetRequiredService<IConfigService>().CheckCOnfig());
             Assert.Equal((game, Path.Combine(folder, "Starbound")), (config.starboundExePath, config.StarboundPath));
+            Assert.Equal("Starbound introuvable", user.WarningTitle);
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Core.API;
 using Core.Models;
-using Easy.MessageHub;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Terraria.ViewModel;
@@ -62,14 +61,6 @@ namespace Jalmeto.Tests
         private int Downloads => _stub.Lines.Count(l => l.Contains("GET /files/ModPack.zip"));
         private static string Pack => DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/";
 
-        private (string title, string message) AnswerErrors()
-        {
-            var hub = _services.GetRequiredService<MessageHub>();
-            var shown = (title: (string)null, message: (string)null);
-            hub.Subscribe<ErrorMessageModels>(m => { shown = (m.Tittle, m.Message); Task.Delay(100).ContinueWith(_ => hub.Publish(new ErrorMessagEndsModels { finish = true })); });
-            return shown;
-        }
-
         [Fact]
         public async Task LaunchWithLoaderFetchesPackOncePerReleaseLinksAndStarts()
         {
@@ -115,9 +106,10 @@ namespace Jalmeto.Tests
         public async Task LaunchWithoutLoaderThenReset()
         {
             var terraria = _services.GetRequiredService<TerrariaViewModel>();
-            var shown = AnswerErrors();
+            var user = new DialogUser(_services);
             await terraria.TaskLaunchWithoutLoadder();
             Assert.Equal("", Started);
+            Assert.Equal("Terraria n'a pas été trouvé, choisissez son exécutable.", user.ErrorMessage);
 
             Config.PathExe["TerrariaExePath"] = Executable("Terraria");
             await terraria.TaskLaunchWithoutLoadder();
@@ -133,22 +125,18 @@ namespace Jalmeto.Tests
         [Fact]
         public async Task TerrariaWithoutPathShowsNotFound()
         {
-            var hub = _services.GetRequiredService<MessageHub>();
-            string message = null;
-            hub.Subscribe<ErrorMessageModels>(m => { message = m.Message; Task.Delay(100).ContinueWith(_ => hub.Publish(new ErrorMessagEndsModels { finish = true })); });
+            var user = new DialogUser(_services);
             await _services.GetRequiredService<TerrariaViewModel>().Launch();
-            Assert.Equal("Terraria n'a pas été trouvé, choisissez son exécutable.", message);
+            Assert.Equal("Terraria n'a pas été trouvé, choisissez son exécutable.", user.ErrorMessage);
         }
 
         [Fact]
         public async Task EdoProGetsItsLanguageRepositoryOnceThenStarts()
         {
-            var hub = _services.GetRequiredService<MessageHub>();
-            string message = null;
-            hub.Subscribe<ErrorMessageModels>(m => { message = m.Message; Task.Delay(100).ContinueWith(_ => hub.Publish(new ErrorMessagEndsModels { finish = true })); });
+            var user = new DialogUser(_services);
             var ygo = _services.GetRequiredService<YgoProViewModel>();
             Assert.False(await ygo.LunchEda());
-            Assert.Equal("EDOPro n'a pas été trouvé, choisissez son exécutable.", message);
+            Assert.Equal("EDOPro n'a pas été trouvé, choisissez son exécutable.", user.ErrorMessage);
 
             Config.PathExe["EdaExePath"] = Executable("EDOPro");
             string settings = Path.Combine(_game, "config/user_configs.json");

@@ -59,6 +59,31 @@ namespace Jalmeto.Tests
     }
 
     /// <summary>
+    /// Answers the launcher's warning and error dialogs a moment later, as a user would, once the
+    /// dialog waits for its answer (yes to a warning), and keeps what the last ones showed.
+    /// </summary>
+    public sealed class DialogUser
+    {
+        public string WarningTitle { get; private set; }
+        public string ErrorMessage { get; private set; }
+
+        public DialogUser(IServiceProvider services)
+        {
+            var hub = services.GetRequiredService<Easy.MessageHub.MessageHub>();
+            hub.Subscribe<Core.Models.AskWarningMessageModels>(m =>
+            {
+                WarningTitle = m.Tittle;
+                System.Threading.Tasks.Task.Delay(100).ContinueWith(_ => hub.Publish(new Core.Models.AskWarningMessageEndsModels { finish = true }));
+            });
+            hub.Subscribe<Core.Models.ErrorMessageModels>(m =>
+            {
+                ErrorMessage = m.Message;
+                System.Threading.Tasks.Task.Delay(100).ContinueWith(_ => hub.Publish(new Core.Models.ErrorMessagEndsModels { finish = true }));
+            });
+        }
+    }
+
+    /// <summary>
     /// bUnit context over the launcher's services, with the page inside MainLayout as the router
     /// puts it.
     /// </summary>

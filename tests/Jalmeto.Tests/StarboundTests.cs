@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
 using Core.API;
-using Core.Models;
-using Easy.MessageHub;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using StarBound.ViewModels;
@@ -158,15 +156,11 @@ namespace Jalmeto.Tests
         {
             Services.GetRequiredService<IConfigService>().CurrentConfig.starboundExePath = "/nowhere/starbound";
             WriteInstance("w", "{\"info\": {\"name\": \"W\"}, \"assetSources\": []}");
-            var hub = Services.GetRequiredService<MessageHub>();
-            string asked = null, error = null;
-            // Answered a moment later, as a user would, once the dialog waits for its answer.
-            hub.Subscribe<AskWarningMessageModels>(m => { asked = m.Tittle; Task.Delay(100).ContinueWith(_ => hub.Publish(new AskWarningMessageEndsModels { finish = true })); });
-            hub.Subscribe<ErrorMessageModels>(m => { error = m.Message; Task.Delay(100).ContinueWith(_ => hub.Publish(new ErrorMessagEndsModels { finish = true })); });
+            var user = new DialogUser(Services);
 
             Assert.False(await Services.GetRequiredService<InstanceViewModels>().StartInstance("w"));
-            Assert.Equal("Starbound introuvable", asked);
-            Assert.Equal("Starbound n'a pas été trouvé.", error);
+            Assert.Equal("Starbound introuvable", user.WarningTitle);
+            Assert.Equal("Starbound n'a pas été trouvé.", user.ErrorMessage);
         }
     }
 }
