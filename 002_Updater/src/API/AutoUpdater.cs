@@ -139,7 +139,7 @@ namespace Updater.API
             {
                 DirectoryInfo dInfo = new(fullPath);
                 DirectorySecurity dSecurity = dInfo.GetAccessControl();
-                dSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+                dSecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
                 dInfo.SetAccessControl(dSecurity);
             }
         }
@@ -156,10 +156,10 @@ namespace Updater.API
 
             DateTime dateTime = DateTime.Now;
             TimeSpan timeSpan = dateTime - lastUpdate;
-            if (timeSpan.Seconds > 0)
+            if (timeSpan.TotalSeconds >= 1)
             {
 
-                double timeDiffenrenceSeconds = timeSpan.Seconds;
+                double timeDiffenrenceSeconds = timeSpan.TotalSeconds;
                 long byteDifference = e.BytesReceived - lastBytes;
 
                 bytesPerSecond = (long)(byteDifference / timeDiffenrenceSeconds);
