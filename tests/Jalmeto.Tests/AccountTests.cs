@@ -67,10 +67,17 @@ namespace Jalmeto.Tests
 
             Assert.True(await api.ResetToken());
             Assert.Null(await api.GetInfoUser());
+            // The server refuses the stale token: the account and the session stay.
+            Assert.False(await api.DeleteUser());
+            Assert.NotNull(api.Token);
 
             Assert.NotNull(await api.Connect("new@test", "Autre-Lune-48"));
+            // AuthProvider rebuilds the state when told, from the config's token: it must be gone by then.
+            string tokenAtChange = "";
+            api.LogStateEvent += (sender, e) => tokenAtChange = _services.GetRequiredService<IConfigService>().CurrentConfig.token ?? api.Token;
             Assert.True(await api.DeleteUser());
             Assert.Null(api.Token);
+            Assert.Null(tokenAtChange);
             Assert.Null(await api.Connect("new@test", "Autre-Lune-48"));
         }
 

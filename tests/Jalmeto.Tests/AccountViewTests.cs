@@ -16,7 +16,7 @@ namespace Jalmeto.Tests
     public class AccountViewTests : LauncherContext
     {
         private readonly StubServer _stub = StubServer.With(@"{
-          ""users"": [{""username"": ""player@test"", ""password"": ""Player-Pass-1""}],
+          ""users"": [{""username"": ""player@test"", ""password"": ""Player-Pass-1""}, {""username"": ""admin@test"", ""password"": ""Admin-Pass-1"", ""is_staff"": true}],
           ""backups"": [
             {""save_id"": 1, ""owner"": ""player@test"", ""name"": ""a_1_2_3.world"", ""created_at"": ""2026-12-01T10:00:00"", ""Serveur"": ""vanilla""},
             {""save_id"": 2, ""owner"": ""player@test"", ""name"": ""unique-spacestation_abc-12345678.world"", ""created_at"": ""2026-12-02T10:00:00"", ""Serveur"": ""vanilla"", ""alias"": ""Hub""}]
@@ -86,6 +86,28 @@ namespace Jalmeto.Tests
             page.WaitForAssertion(() => Assert.EndsWith("/login", Navigation.Uri), TimeSpan.FromSeconds(8));
             // The page's timer outlives it and reads the list while a token is held.
             config.CurrentConfig.token = null;
+        }
+
+        [Fact]
+        public void StatsRefreshEverySecondUntilLeft()
+        {
+            Services.GetRequiredService<IConfigService>().CurrentConfig.token = Services.GetRequiredService<Proxy.LoginProxy>().Login("admin@test", "Admin-Pass-1").Result;
+            var page = RenderPage<UserManagement.Views.Admin.Server_Stats>();
+            page.WaitForAssertion(() => Assert.True(_stub.Lines.Count(l => l.Contains("GET /api/v2/Serveur/")) >= 3), TimeSpan.FromSeconds(5));
+            AssertNoMoreReadsOnceLeft(page, "GET /api/v2/Serveur/", 1);
+        }
+
+        /// <summary>
+        /// Leaves the page, as a navigation does, and checks that its timer (period in seconds)
+        /// sends no further request.
+        /// </summary>
+        private void AssertNoMoreReadsOnceLeft(IRenderedComponent<Jalmeto.Shared.MainLayout> page, string request, int period)
+        {
+            page.Render(p => p.Add(x => x.Body, (Microsoft.AspNetCore.Components.RenderFragment)(b => { })));
+            System.Threading.Thread.Sleep(500);
+            int reads = _stub.Lines.Count(l => l.Contains(request));
+            System.Threading.Thread.Sleep(period * 1000 + 500);
+            Assert.Equal(reads, _stub.Lines.Count(l => l.Contains(request)));
         }
     }
 }

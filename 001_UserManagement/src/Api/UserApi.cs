@@ -70,16 +70,17 @@ namespace UserManagement.Api
         }
 
         /// <summary>
-        /// The event fires before the token is cleared, so listeners still see the old token.
+        /// A refused delete keeps the session; otherwise the token is cleared before the event
+        /// fires, so the new state comes out anonymous.
         /// </summary>
         public async Task<bool> DeleteUser()
         {
-            OnThresholdReached();
-            await _userProxy.DeleteUser(_token);
+            if (!await _userProxy.DeleteUser(_token))
+                return false;
             _config.CurrentConfig.token = null;
             _config.SetConfig();
             _token = null;
-            // Always true; the server's answer from DeleteUser is not checked.
+            OnThresholdReached();
             return true;
         }
 

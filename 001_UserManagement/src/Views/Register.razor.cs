@@ -139,16 +139,16 @@ namespace UserManagement.Views
                 if (await userApi.Register(username, password))
 
                 {
-                    // Connect runs right after a successful Register. Its result is stored and
-                    // persisted without a null check, so a failed login still leads to /account,
-                    // holding a null token.
+                    // Connect runs right after a successful Register; only a token leads to
+                    // /account, a failed login shows the error inline.
                     var config = _configService.CurrentConfig;
                     var result = await userApi.Connect(username, password);
                     config.token = result;
                     _configService.SetConfig();
-                    allertMessage = "";
+                    allertMessage = result == null ? L.GetTranslatte("Login/Error") : "";
 
-                    NavigationManager.NavigateTo("/account", false);
+                    if (result != null)
+                        NavigationManager.NavigateTo("/account", false);
 
                 }
                 else

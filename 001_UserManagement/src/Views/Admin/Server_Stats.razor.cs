@@ -11,7 +11,7 @@ namespace UserManagement.Views.Admin
     /// <summary>
     /// Admin page showing server statistics, reloaded every second while the token is set.
     /// </summary>
-    public class ServerStatsBase : ComponentBase
+    public class ServerStatsBase : ComponentBase, System.IDisposable
     {
         [Inject] public Translattor L { get; set; }
 
@@ -23,13 +23,14 @@ namespace UserManagement.Views.Admin
 
         public InfoServerModels InfoSrv { get; set; }
         private string IdSelected;
+        private Timer aTimer;
         protected override async System.Threading.Tasks.Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
             {
                 InfoSrv = await srvProxy.GetInfoServer(ConfigService.CurrentConfig.token);
                 // The timer fires on a thread-pool thread, not the render thread.
-                var aTimer = new System.Timers.Timer();
+                aTimer = new System.Timers.Timer();
                 aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 aTimer.Interval = 1000;
                 aTimer.Enabled = true;
@@ -43,7 +44,8 @@ namespace UserManagement.Views.Admin
         /// </summary>
         private async void OnTimedEvent(object source, ElapsedEventArgs e)
         {
-            // After logout the token is empty and no request is sent, but the timer keeps ticking.
+            // After logout the token is empty and no request is sent; the timer ticks until the
+            // page is left.
             if (!string.IsNullOrEmpty(ConfigService.CurrentConfig.token))
             {
                 InfoSrv = await srvProxy.GetInfoServer(ConfigService.CurrentConfig.token);
@@ -56,5 +58,12 @@ namespace UserManagement.Views.Admin
             }
         }
 
+        /// <summary>
+        /// Leaving the page stops the refresh.
+        /// </summary>
+        public void Dispose()
+        {
+            aTimer?.Dispose();
+        }
     }
 }
