@@ -14,6 +14,7 @@ namespace Toolkit
             _processToLaunch = new Process();
             _processToLaunch.StartInfo.FileName = Exe;
             _processToLaunch.StartInfo.Arguments = arg;
+            _processToLaunch.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(Exe);
         }
         public ProcessManager(string Exe)
         {
@@ -49,23 +50,27 @@ namespace Toolkit
             _processToLaunch.Start();
         }
 
-        public void StartToEnd()
+        /// <summary>
+        /// True when the command exits with code 0.
+        /// </summary>
+        public bool StartToEnd()
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             {
-                BashExec();
+                return BashExec();
             }
             else { 
                 this.Start(); 
                 _processToLaunch.WaitForExit();  
+                return _processToLaunch.ExitCode == 0;
             }
         }
-        public void BashExec() //Only for Linux / OSX
+        public bool BashExec() //Only for Linux / OSX
         {
             //Add string escape in the command
             var escapedArgs = _processToLaunch.StartInfo.FileName.Replace("\"", "\\\"");
             //new process
-            Process process = new Process()
+            using Process process = new Process()
             {
                 StartInfo = new ProcessStartInfo
                 {
@@ -79,16 +84,18 @@ namespace Toolkit
             };
             process.Start();
             process.WaitForExit();
+            return process.ExitCode == 0;
         }
 
         public void AdminExecute()
         {
             if(Environment.OSVersion.Version.Major >= 6)
             {
-                _processToLaunch.StartInfo.Verb = "runasuser";
+                _processToLaunch.StartInfo.Verb = "runas";
             }
             _processToLaunch.StartInfo.CreateNoWindow = true;
-            _processToLaunch.StartInfo.UseShellExecute = false;
+            // The verb is only honoured through the shell.
+            _processToLaunch.StartInfo.UseShellExecute = true;
             _processToLaunch.Start();
             _processToLaunch.WaitForExit();
         }

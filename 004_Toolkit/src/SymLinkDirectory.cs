@@ -41,8 +41,7 @@ namespace Toolkit
             else
             {
                 ProcessManager streamprocess_0 = new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'");
-                streamprocess_0.StartToEnd();
-                return true;
+                return streamprocess_0.StartToEnd();
             }
         }
 
@@ -64,8 +63,7 @@ namespace Toolkit
             else
             {
                 ProcessManager streamprocess_0 = new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'");
-                streamprocess_0.StartToEnd();
-                return true;
+                return streamprocess_0.StartToEnd();
             }
 
         }
