@@ -34,8 +34,9 @@ namespace Proxy
             _client.DefaultRequestHeaders.Authorization = null;
             FormUrlEncodedContent content = new FormUrlEncodedContent(values);
             HttpResponseMessage response = await this._client.PostAsync(ApiUrl.URL+"api-token-auth/",content);
-            // The body is parsed whatever the status, so a failed login may yield a null token or
-            // throw on an unexpected shape.
+            // A refused login or a server error gives no token.
+            if (!response.IsSuccessStatusCode)
+                return null;
             string result = await response.Content.ReadAsStringAsync();
             TokenModel model = JsonSerializer.Deserialize<TokenModel>(result, (JsonSerializerOptions)null);
             return model.token;

@@ -9,8 +9,8 @@ using Proxy.Models;
 namespace Proxy
 {
     /// <summary>
-    /// Manages accounts and permissions; some methods set the token header and others reuse the
-    /// last one set.
+    /// Manages accounts and permissions; the methods that take a token set it as the header, and
+    /// CreateUser sends the last one set.
     /// </summary>
     public class UserProxy
     {
@@ -100,15 +100,12 @@ namespace Proxy
             }
             return null;
         }
-        /// <summary>
-        /// The token argument is ignored; the account changed is the one whose token was last set
-        /// on the shared client.
-        /// </summary>
         public async Task<bool> ChangePassword(string token, string password) {
             var values = new Dictionary<string, string>
             {
                 { "password", password }
             };
+            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("token",token);
             FormUrlEncodedContent content = new FormUrlEncodedContent(values);
             HttpResponseMessage response = await this._client.PutAsync(ApiUrl.URL+"v2/user/username" ,content);
             if (response.IsSuccessStatusCode) {
@@ -117,11 +114,8 @@ namespace Proxy
             return false;
         }
 
-        /// <summary>
-        /// Deletes the account behind the last token set on the shared client, not one chosen by
-        /// argument.
-        /// </summary>
         public async Task<bool> DeleteUser(string token) {
+            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("token",token);
             HttpResponseMessage response = await this._client.DeleteAsync(ApiUrl.URL+"v2/user/username");
             if (response.IsSuccessStatusCode) {
                 return true;

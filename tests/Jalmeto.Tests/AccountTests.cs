@@ -95,6 +95,22 @@ namespace Jalmeto.Tests
         }
 
         [Fact]
+        public async Task PasswordChangeAndDeleteActOnTheTokenGiven()
+        {
+            var logins = _services.GetRequiredService<LoginProxy>();
+            var users = _services.GetRequiredService<UserProxy>();
+            string player = await logins.Login("player@test", "Player-Pass-1");
+            // A later login (which clears the shared header) must not change whose account is acted on.
+            Assert.NotNull(await logins.Login("admin@test", "Admin-Pass-1"));
+
+            Assert.True(await users.ChangePassword(player, "Autre-Pass-2"));
+            Assert.NotNull(await logins.Login("player@test", "Autre-Pass-2"));
+            Assert.True(await users.DeleteUser(player));
+            Assert.Null(await logins.Login("player@test", "Autre-Pass-2"));
+            Assert.NotNull(await logins.Login("admin@test", "Admin-Pass-1"));
+        }
+
+        [Fact]
         public async Task AdminListsUsersChangesPermissionsAndReadsStats()
         {
             var users = _services.GetRequiredService<UserProxy>();

@@ -21,8 +21,7 @@ namespace Proxy.Models
             return backup.name == this.name;
         }
         public override int GetHashCode() {
-            // Throws if name is null.
-            return this.name.GetHashCode();
+            return this.name?.GetHashCode() ?? 0;
         }
     }
 }
