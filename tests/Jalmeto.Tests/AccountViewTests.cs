@@ -84,8 +84,7 @@ namespace Jalmeto.Tests
             // The session ends on the server: the held token no longer opens the backups.
             await api.ResetToken();
             page.WaitForAssertion(() => Assert.EndsWith("/login", Navigation.Uri), TimeSpan.FromSeconds(8));
-            // The page's timer outlives it and reads the list while a token is held.
-            config.CurrentConfig.token = null;
+            AssertNoMoreReadsOnceLeft(page, "GET /api/v2/Backups/List", 5);
         }
 
         [Fact]

@@ -63,9 +63,9 @@ namespace StarBound.API
 			if(instancedatas.assetSources.Count > 0){
 				foreach (object srcrctChild in instancedatas.assetSources)
 				{
-					// An asset source whose text has no "type" is treated as a plain path string;
-					// anything else is parsed as a workshop entry.
-					if (!srcrctChild.ToString().Contains("type"))
+					// An asset source given as a string is a plain path; an object is parsed as a
+					// workshop entry.
+					if (srcrctChild is string)
 					{
 						sources.Add(EvalPath(srcrctChild.ToString(), localPath));
 					}
@@ -179,9 +179,9 @@ namespace StarBound.API
 					WriteResourceToFile("StarBound.Assets.linuxcustomrun.sh",startshellpath);
 					try
 					{
-						// Spaces are escaped because the command is run through bash; if that
+						// The mode is set directly, so any character in the path works; if that
 						// fails, the command is printed so the user can run it by hand.
-						new ProcessManager("chmod +x " + startshellpath.Replace(" ","\\ ")).BashExec();
+						File.SetUnixFileMode(startshellpath, File.GetUnixFileMode(startshellpath) | UnixFileMode.UserExecute | UnixFileMode.GroupExecute | UnixFileMode.OtherExecute);
 					}
 					catch (Exception)
 					{

@@ -139,9 +139,9 @@ namespace StarBound.ViewModels
 
         public async Task<bool> GotoPlayerFolder(string day)
         {
-            // The result is ignored here, so the save folder is opened whatever the instance check
-            // returns.
-            await CheckInstance(day);
+            // Like its siblings, nothing is opened while the instance check blocks.
+            if (!await CheckInstance(day))
+                return true;
             if (!await _configService.CheckCOnfig())
             {
                 await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "Starbound"), _t.GetTranslatte("Starbound/NotFound"));

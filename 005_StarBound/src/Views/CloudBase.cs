@@ -20,7 +20,7 @@ namespace StarBound.Views
     /// Code-behind for the cloud backup page: holds the selected server, save name and backup id,
     /// and keeps the backup list refreshed while a token is set.
     /// </summary>
-    public class CloudBase : ComponentBase
+    public class CloudBase : ComponentBase, IDisposable
     {
 
         [Inject] public IConfigService _configService { get; set; }
@@ -32,6 +32,8 @@ namespace StarBound.Views
         public IEnumerable<BackupModel> AvailableInstance { get; set; }
 
         public int IdSelected { get; set; }
+
+        private Timer timer;
 
         private string _serverChoose;
         /// <summary>
@@ -74,9 +76,9 @@ namespace StarBound.Views
                 if (!string.IsNullOrEmpty(_configService.CurrentConfig.token))
                 {
                     AvailableInstance = await _backupService.ListSave();
-                    // The timer re-fetches the list every 5000 ms; it is started only when a token
-                    // exists at first render.
-                    Timer timer = new Timer();
+                    // The timer re-fetches the list every 5000 ms until the page is left; it is
+                    // started only when a token exists at first render.
+                    timer = new Timer();
                     timer.Elapsed += OnTimedEvent;
                     timer.Interval = 5000;
                     timer.Enabled = true;
@@ -100,6 +102,11 @@ namespace StarBound.Views
                 }
                 await InvokeAsync(new Action(() => { StateHasChanged(); }));
             }
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         /// <summary>
