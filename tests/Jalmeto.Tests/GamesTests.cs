@@ -49,7 +49,8 @@ namespace Jalmeto.Tests
             using (var zip = ZipFile.Open(Path.Combine(_files, "ModPack.zip"), ZipArchiveMode.Create))
             using (var writer = new StreamWriter(zip.CreateEntry("ModPack/enabled.json").Open()))
                 writer.Write("[\"CalamityMod\"]");
-            var asset = new JObject { ["name"] = "ModPack.zip", ["node_id"] = "RA_kwDOFHcXyM4Cn4yt", ["file"] = "ModPack.zip" };
+            // Each release has its own asset, with its own node id.
+            var asset = new JObject { ["name"] = "ModPack.zip", ["node_id"] = "RA_" + updatedAt, ["file"] = "ModPack.zip" };
             if (digest != null) asset["digest"] = digest;
             _stub = StubServer.With(new JObject
             {
@@ -100,6 +101,8 @@ namespace Jalmeto.Tests
 
             Assert.False(File.Exists(Pack + "ModPack.zip"));
             Assert.False(Directory.Exists(Pack + "ModPack"));
+            // Not recorded as installed, so the next launch tries again.
+            Assert.False(Config.UpdateDate.ContainsKey("tModLoader"));
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace Terraria.ViewModel
         private async Task UpdateTmloadder ()
         {
             GithubRelease rel = NetworkManager.GetReleases.GetLatestReleaseGitAPI("modpack-publisher", "TML-Modpack");
-            WebClient wb = new WebClient();
+            using WebClient wb = new WebClient();
 
             if (rel.Assets.Count != 1)
             {
@@ -93,45 +93,38 @@ namespace Terraria.ViewModel
             foreach (Asset assets in rel.Assets)
             {
                 string path = Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/" + assets.Name;
-                if (assets.NodeId == "RA_kwDOFHcXyM4Cn4yt")
+                if (!_configService.CurrentConfig.UpdateDate.ContainsKey("tModLoader"))
                 {
-                    if (!_configService.CurrentConfig.UpdateDate.ContainsKey("tModLoader"))
-                    {
-                        // The date is saved before the download, so a failed download or hash
-                        // check still marks this release as installed.
-                        _configService.CurrentConfig.UpdateDate.Add("tModLoader", rel.UpdatedAt);
-                        _configService.SetConfig();
-                        
-                        Directory.CreateDirectory(Path.GetDirectoryName(path));
-                        await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
-                        // A file whose SHA256 differs from the asset digest is deleted and not
-                        // unpacked.
-                        if (!Verif_hash.check(assets.Digest, path, "SHA256"))
-                        {
-                            File.Delete(path);
-                            return;
-                        }
-                        await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/", Path.GetFileNameWithoutExtension(path));
-                        return;   
-                    }
-                    if (_configService.CurrentConfig.UpdateDate["tModLoader"] == rel.UpdatedAt)
-                    {
-                        return;
-                    }
-                    
-                    _configService.CurrentConfig.UpdateDate["tModLoader"] = rel.UpdatedAt;
-                    _configService.SetConfig();
-                    
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                     await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
+                    // A file whose SHA256 differs from the asset digest is deleted and not
+                    // unpacked; the release is recorded only once its file checks out.
                     if (!Verif_hash.check(assets.Digest, path, "SHA256"))
                     {
                         File.Delete(path);
                         return;
                     }
-                    await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path));
-
+                    _configService.CurrentConfig.UpdateDate.Add("tModLoader", rel.UpdatedAt);
+                    _configService.SetConfig();
+                    await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/", Path.GetFileNameWithoutExtension(path));
+                    return;   
                 }
+                if (_configService.CurrentConfig.UpdateDate["tModLoader"] == rel.UpdatedAt)
+                {
+                    return;
+                }
+                
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
+                if (!Verif_hash.check(assets.Digest, path, "SHA256"))
+                {
+                    File.Delete(path);
+                    return;
+                }
+                _configService.CurrentConfig.UpdateDate["tModLoader"] = rel.UpdatedAt;
+                _configService.SetConfig();
+                await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path));
+
             }
         }
 
@@ -168,7 +161,9 @@ namespace Terraria.ViewModel
             {
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
                 {
-                    _configService.CurrentConfig.PathExe["TerrariaExePath"] = await _fileBrowse.GetFile("Terraria") + "/Contents/MacOS/Terraria";
+                    // A cancelled pick stays empty rather than becoming a path inside no bundle.
+                    string bundle = await _fileBrowse.GetFile("Terraria");
+                    _configService.CurrentConfig.PathExe["TerrariaExePath"] = string.IsNullOrEmpty(bundle) ? bundle : bundle + "/Contents/MacOS/Terraria";
                 }
                 else
                 {
