@@ -25,7 +25,7 @@ namespace  Core.API.Dialogue
 
             _eventagrregator.Publish(args);
 
-            _eventagrregator.Subscribe<AskConfirmMessageEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<AskConfirmMessageEndsModels>((args) =>
                 {
 
                     // TrySetResult ignores later replies once the first one completes the task.
@@ -34,7 +34,9 @@ namespace  Core.API.Dialogue
             );
 
 
-            return await tcs.Task;
+            bool answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
 
         }

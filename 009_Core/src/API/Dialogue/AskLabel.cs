@@ -25,7 +25,7 @@ namespace  Core.API.Dialogue
 
             _eventagrregator.Publish(args);
 
-            _eventagrregator.Subscribe<AskLabelMessageEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<AskLabelMessageEndsModels>((args) =>
 
                 {
 
@@ -34,7 +34,9 @@ namespace  Core.API.Dialogue
             );
 
 
-            return await tcs.Task;
+            string answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
 
         }

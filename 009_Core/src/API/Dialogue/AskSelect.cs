@@ -26,7 +26,7 @@ namespace  Core.API.Dialogue
             AskSelectMessageModels args = new AskSelectMessageModels() { Tittle = Title, Message = message, ListChoose = list };
             _eventagrregator.Publish(args);
 
-            _eventagrregator.Subscribe<AskSelectEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<AskSelectEndsModels>((args) =>
                 {
 
                     // TrySetResult keeps only the first reply; later ones are ignored.
@@ -36,7 +36,9 @@ namespace  Core.API.Dialogue
             );
 
 
-            return await tcs.Task;
+            string answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
 
         }

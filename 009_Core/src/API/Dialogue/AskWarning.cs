@@ -25,7 +25,7 @@ namespace Core.API.Dialogue
 
             _eventagrregator.Publish(args);
 
-            _eventagrregator.Subscribe<AskWarningMessageEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<AskWarningMessageEndsModels>((args) =>
 
                 {
 
@@ -33,7 +33,9 @@ namespace Core.API.Dialogue
 
                 }
             );
-            return await tcs.Task;
+            bool answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
 
         }

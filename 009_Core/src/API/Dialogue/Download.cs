@@ -29,12 +29,14 @@ namespace Core.API.Dialogue
 
             DownLoadMessage args = new DownLoadMessage() { ProgressTittle = Title, ProgressMessage = message };
             _eventagrregator.Publish(args);
-            _eventagrregator.Subscribe<DownLoadMessageEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<DownLoadMessageEndsModels>((args) =>
                 {
                     tcs.TrySetResult(args.finish);
                 }
             );
-            return await tcs.Task;
+            bool answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
         }
 

@@ -30,14 +30,16 @@ namespace Core.API.Dialogue
 
 
 
-            _eventagrregator.Subscribe<ErrorMessagEndsModels>((args) =>
+            Guid subscription = _eventagrregator.Subscribe<ErrorMessagEndsModels>((args) =>
                 {
                     tcs.TrySetResult(args.finish);
                 }
             );
 
 
-            return await tcs.Task;
+            bool answer = await tcs.Task;
+            _eventagrregator.Unsubscribe(subscription);
+            return answer;
 
 
 

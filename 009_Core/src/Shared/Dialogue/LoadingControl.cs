@@ -16,7 +16,7 @@ namespace Core.Shared.Dialogue
     /// <summary>
     /// modal affichant la progression d'un telechargement
     /// </summary>
-    public class LoadingControl : ComponentBase
+    public class LoadingControl : ComponentBase, IDisposable
     {
 		#region injection du dependencies
 		/// <summary>
@@ -262,6 +262,18 @@ namespace Core.Shared.Dialogue
 		{
 			// The modal stays open; it changes only when a new progress message or event arrives.
 			_message.Publish(new DownLoadMessageEndsModels { finish = true });
+		}
+
+		/// <summary>
+		/// cesse d'ecouter le hub et l'updater
+		/// </summary>
+		public void Dispose()
+		{
+			_message.Unsubscribe(token);
+			if (HybridSupport.IsElectronActive)
+			{
+				Electron.AutoUpdater.OnDownloadProgress -= OnProgress;
+			}
 		}
         #endregion
     }
