@@ -13,7 +13,7 @@ using Microsoft.JSInterop;
 
 namespace Jalmeto.Shared
 {
-    public class MainLayoutBase : LayoutComponentBase
+    public class MainLayoutBase : LayoutComponentBase, IDisposable
     {
         [Inject] private IConfigService _configService { get; set; }
         [Inject] private Translattor _translatteService { get; set; }
@@ -116,6 +116,14 @@ namespace Jalmeto.Shared
             // Hub callbacks can run off the renderer's thread, so the re-render is sent through
             // InvokeAsync.
             InvokeAsync(() => StateHasChanged());
+        }
+
+        /// <summary>
+        /// A reload builds a new layout; the old one stops listening.
+        /// </summary>
+        public void Dispose()
+        {
+            _message.Unsubscribe(token);
         }
     }
 }

@@ -25,9 +25,9 @@ namespace Jalmeto.Shared
             __builder.AddAttribute(7, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString() ? "nav-link active" : "nav-link");
             __builder.AddAttribute(8, "href", "/");
             __builder.AddMarkupContent(9, "<img class=\"img-fluid rounded-circle\" src=\"assets/starbound.png\" alt=\"starbound\">\r\n        Starbound");
-            // Only the Starbound link carries the screen-reader "(current)" text, whatever page is
-            // shown.
-            __builder.AddMarkupContent(10, "<span class=\"sr-only\">(current)</span>");
+            // The active link carries the screen-reader "(current)" text.
+            if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString())
+                __builder.AddMarkupContent(10, Current);
             __builder.CloseElement();
             __builder.CloseElement();
             __builder.AddMarkupContent(11, "\r\n    ");
@@ -37,6 +37,8 @@ namespace Jalmeto.Shared
             __builder.AddAttribute(15, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString() ? "nav-link active" : "nav-link");
             __builder.AddAttribute(16, "href", "/terraria");
             __builder.AddMarkupContent(17, "<img class=\"img-fluid rounded-circle\" src=\"assets/terraria.png\" alt=\"terraria\">\r\n        Terraria");
+            if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString())
+                __builder.AddMarkupContent(32, Current);
             __builder.CloseElement();
             __builder.CloseElement();
             __builder.AddMarkupContent(18, "\r\n    ");
@@ -46,6 +48,8 @@ namespace Jalmeto.Shared
             __builder.AddAttribute(22, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString() ? "nav-link active" : "nav-link");
             __builder.AddAttribute(23, "href", "/cloud");
             __builder.AddMarkupContent(24, "<img class=\"img-fluid rounded-circle\" src=\"assets/cloud.png\" alt=\"cloud\">\r\n        Cloud");
+            if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString())
+                __builder.AddMarkupContent(33, Current);
             __builder.CloseElement();
             __builder.CloseElement();
             __builder.AddMarkupContent(25, "\r\n    ");
@@ -55,6 +59,8 @@ namespace Jalmeto.Shared
             __builder.AddAttribute(29, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString() ? "nav-link active" : "nav-link");
             __builder.AddAttribute(30, "href", "/ycl");
             __builder.AddMarkupContent(31, "<img class=\"img-fluid rounded-circle\" src=\"assets/ycl.png\" alt=\"ygopromulti\">\r\n        Ygopro Multi");
+            if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString())
+                __builder.AddMarkupContent(34, Current);
             __builder.CloseElement();
             __builder.CloseElement();
             __builder.CloseElement();
@@ -84,6 +90,8 @@ namespace Jalmeto.Shared
         {
             StateHasChanged();
         }
+
+        private const string Current = "<span class=\"sr-only\">(current)</span>";
 
         [Inject] private NavigationManager MyNavigationManager { get; set; }
     }
