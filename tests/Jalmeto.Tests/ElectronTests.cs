@@ -54,7 +54,7 @@ namespace Jalmeto.Tests
         public void WaitFor(string text, int times = 1)
         {
             Launcher.WaitUntil(() => Lines.Count(l => l.Contains(text)) >= times, 30);
-            Assert.True(Lines.Count(l => l.Contains(text)) >= times, text);
+            Assert.True(Lines.Count(l => l.Contains(text)) >= times, text + " not said; said:\n" + string.Join("\n", Lines));
         }
     }
 
@@ -70,7 +70,7 @@ namespace Jalmeto.Tests
             if (!Electron.WindowManager.BrowserWindows.Any())
             {
                 new Startup(new ConfigurationBuilder().Build()).ElectronBootstrap(Program.GetRequiredService<IHostApplicationLifetime>(), Program.GetRequiredService<Translattor>(), Program.GetRequiredService<IConfigService>());
-                _host.WaitFor("shown");
+                _host.WaitFor("update check");
             }
         }
 
@@ -157,7 +157,8 @@ namespace Jalmeto.Tests
         {
             Launcher.NewDataFolder();
             var host = new ElectronHost("dotnet", Path.Combine(AppContext.BaseDirectory, "Jalmeto.dll"));
-            host.WaitFor("window 1 shown");
+            // The update check is the start-up's last call: the launcher listens to both by then.
+            host.WaitFor("update check");
             host.Type(command);
             host.WaitFor(said);
             Assert.True(host.Ended);
