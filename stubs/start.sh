@@ -25,4 +25,4 @@ pids="$pids $!"
 trap 'kill $pids 2>/dev/null' EXIT
 sleep 1
 # With arguments, they are the command to run instead (e.g. node stubs/electron/main.js).
-if [ $# -gt 0 ]; then "$@"; else dotnet run --project "$root/008_Jalmeto/src"; fi
+if [ $# -gt 0 ]; then "$@"; else dotnet run --project "$root/Jalmeto"; fi

@@ -9,7 +9,7 @@
 // "downloaded" an update-downloaded event, and "close" closes the window.
 //
 // Usage: node main.js [--no-launch] [launcher command ...]
-//   default command: dotnet run --no-launch-profile --project ../../008_Jalmeto/src
+//   default command: dotnet run --no-launch-profile --project ../../Jalmeto
 //   --no-launch: only serve the socket and print its port (for tests that run the launcher's code).
 const http = require('http');
 const net = require('net');
@@ -21,7 +21,7 @@ const say = (text) => console.log(`electron: ${text}`);
 const args = process.argv.slice(2);
 const noLaunch = args[0] === '--no-launch';
 const command = noLaunch ? [] : args.length ? args
-    : ['dotnet', 'run', '--no-launch-profile', '--project', path.join(__dirname, '../../008_Jalmeto/src'), '--'];
+    : ['dotnet', 'run', '--no-launch-profile', '--project', path.join(__dirname, '../../Jalmeto'), '--'];
 
 const server = http.createServer();
 const io = require('socket.io')(server, { pingTimeout: 60000 });

@@ -50,7 +50,7 @@ namespace Jalmeto.Tests
         [Fact]
         public void EveryLanguageHasEveryText()
         {
-            string folder = Path.Combine(Launcher.Root, "009_Core/src/Ressource/Lang");
+            string folder = Path.Combine(Launcher.Root, "Core/Ressource/Lang");
             var keys = Directory.GetFiles(folder, "*.json").Select(f => JObject.Parse(File.ReadAllText(f)).Descendants().OfType<JValue>().Select(v => v.Path).OrderBy(k => k).ToList()).ToList();
             Assert.Equal(3, keys.Count);
             Assert.All(keys, k => Assert.Equal(keys[0], k));
