@@ -57,12 +57,12 @@ namespace UserManagement.Api
         {
             List<Claim> claims = new List<Claim>();
             // Both name and email claims take the username.
-            claims.Add(new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", infoUserModel.username));
-            claims.Add(new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress", infoUserModel.username));
+            claims.Add(new Claim(ClaimTypes.Name, infoUserModel.username));
+            claims.Add(new Claim(ClaimTypes.Email, infoUserModel.username));
             // Each permission codename becomes a role claim, so role checks use the codenames.
             foreach (var role in infoUserModel.user_permissions)
             {
-                claims.Add(new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", role.codename));
+                claims.Add(new Claim(ClaimTypes.Role, role.codename));
             }
 
             return claims;

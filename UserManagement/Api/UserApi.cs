@@ -32,7 +32,7 @@ namespace UserManagement.Api
             // Starts from the saved token so a session survives a reload.
             _token = _config.CurrentConfig.token;
         }
-        protected virtual void OnThresholdReached()
+        protected virtual void OnLogStateChanged()
         {
             LogStateChange e = new LogStateChange("stateChange");
             LogStateEvent?.Invoke(this, e);
@@ -50,7 +50,7 @@ namespace UserManagement.Api
             _token = await _loginProx.Login(user, pass);
             _config.CurrentConfig.token = _token;
             _config.SetConfig();
-            OnThresholdReached();
+            OnLogStateChanged();
             return _token;
         }
 
@@ -80,7 +80,7 @@ namespace UserManagement.Api
             _config.CurrentConfig.token = null;
             _config.SetConfig();
             _token = null;
-            OnThresholdReached();
+            OnLogStateChanged();
             return true;
         }
 
@@ -114,7 +114,7 @@ namespace UserManagement.Api
             _config.SetConfig();
             _token = null;
             // Raised last so the new state is built with no token and comes out anonymous.
-            OnThresholdReached();
+            OnLogStateChanged();
             return true;
         }
     }

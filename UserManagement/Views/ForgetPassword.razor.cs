@@ -1,5 +1,4 @@
 using System;
-using System.Reflection.Metadata.Ecma335;
 using Core.API.Dialogue;
 using Easy.MessageHub;
 using Microsoft.AspNetCore.Authorization;

@@ -30,8 +30,8 @@ namespace UserManagement.Views.Admin
             {
                 InfoSrv = await srvProxy.GetInfoServer(ConfigService.CurrentConfig.token);
                 // The timer fires on a thread-pool thread, not the render thread.
-                aTimer = new System.Timers.Timer();
-                aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
+                aTimer = new Timer();
+                aTimer.Elapsed += OnTimedEvent;
                 aTimer.Interval = 1000;
                 aTimer.Enabled = true;
                 StateHasChanged();
