@@ -2,7 +2,6 @@ using Core.API;
 using Core.API.Dialogue;
 using Core.Api;
 using Easy.MessageHub;
-using ElectronNET.API.Entities;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using System;
@@ -88,13 +87,6 @@ namespace Updater.API
                             else
                                 PathF = path;
 
-                            BrowserWindowOptions bwOption = new()
-                            {
-                                Width = 300,
-                                Height = 200,
-                                Show = true,
-                                Closable = false
-                            };
                             if (item.Type == "Zip")
                             {
                                 await ZipDonwload(client, item, PathF);
@@ -117,7 +109,7 @@ namespace Updater.API
 
         private async Task ZipDonwload(WebClient client, Folder version, string extractPath)
         {
-            client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(Client_DownloadProgressChanged);
+            client.DownloadProgressChanged += Client_DownloadProgressChanged;
 
             await client.DownloadFileTaskAsync(new Uri(version.Url), DirectoryManagement.GetApplicationRoot + "/temp.zip");
 
@@ -168,12 +160,12 @@ namespace Updater.API
                 lastUpdate = dateTime;
             }
 
-            double brFnotTotal = double.Parse(e.BytesReceived.ToString());
-            double btrTotal = double.Parse(e.TotalBytesToReceive.ToString());
-            double percenteage = (brFnotTotal / btrTotal) * 100;
+            double bytesReceived = e.BytesReceived;
+            double totalBytes = e.TotalBytesToReceive;
+            double percenteage = (bytesReceived / totalBytes) * 100;
 
-            downloadBox.UpdateProgress(_trans.GetTranslatte("Updater/DownloadProgress"), _trans.GetTranslatte("Updater/Message"), percenteage, (int)e.BytesReceived, (int)(bytesPerSecond));
-            _eventAggregator?.Publish(new DownLoadMessage(percenteage, ((brFnotTotal / 1000000).ToString("F") + "/" + (btrTotal / 1000000).ToString("F")), (int)bytesPerSecond, (int)e.BytesReceived));
+            downloadBox.UpdateProgress(_trans.GetTranslatte("Updater/DownloadProgress"), _trans.GetTranslatte("Updater/Message"), percenteage, (int)e.BytesReceived, (int)bytesPerSecond);
+            _eventAggregator?.Publish(new DownLoadMessage(percenteage, ((bytesReceived / 1000000).ToString("F") + "/" + (totalBytes / 1000000).ToString("F")), (int)bytesPerSecond, (int)e.BytesReceived));
         }
 
         public void SetFinish()
