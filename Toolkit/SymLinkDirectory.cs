@@ -40,8 +40,7 @@ namespace Toolkit
             }
             else
             {
-                ProcessManager streamprocess_0 = new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'");
-                return streamprocess_0.StartToEnd();
+                return new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'").StartToEnd();
             }
         }
 
@@ -62,8 +61,7 @@ namespace Toolkit
             }
             else
             {
-                ProcessManager streamprocess_0 = new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'");
-                return streamprocess_0.StartToEnd();
+                return new ProcessManager("ln -s '" + QuoteForShell(lpTargetFileName) + "' '" + QuoteForShell(target_name) + "'").StartToEnd();
             }
 
         }
