@@ -55,23 +55,23 @@ namespace StarBound.API
 			// The Uri round trip plus GetFullPath collapses the "../.." segments so workshop
 			// folders come out as absolute paths.
 			workPath = Path.GetFullPath(new Uri(workPath).LocalPath);
-			var tmp = new
+			var assetRoots = new
             {
                 workshop = new Dictionary<string, bool>()
             };
 			var sources = new List<string>();
 			if(instancedatas.assetSources.Count > 0){
-				foreach (object srcrctChild in instancedatas.assetSources)
+				foreach (object assetSource in instancedatas.assetSources)
 				{
 					// An asset source given as a string is a plain path; an object is parsed as a
 					// workshop entry.
-					if (srcrctChild is string)
+					if (assetSource is string)
 					{
-						sources.Add(EvalPath(srcrctChild.ToString(), localPath));
+						sources.Add(EvalPath(assetSource.ToString(), localPath));
 					}
 					else
 					{
-						ImportWorkshop($"{srcrctChild}");
+						ImportWorkshop($"{assetSource}");
 					}
 				}
 			}
@@ -84,8 +84,8 @@ namespace StarBound.API
 				{
 					var blacklist = new Dictionary<string, bool>();
 					if (model.blacklist?.Count > 0)
-						foreach (string iBlcklst in model.blacklist)
-							blacklist[iBlcklst] = true;
+						foreach (string blacklistedId in model.blacklist)
+							blacklist[blacklistedId] = true;
 					if (Directory.Exists(workPath))
 						foreach (var folder in Directory.GetDirectories(workPath))
 						{
@@ -102,17 +102,17 @@ namespace StarBound.API
 			{
 				// The first mark for an id wins, so several workshop entries never add the same
 				// folder twice.
-				if (!tmp.workshop.ContainsKey(id))
-					tmp.workshop[id] = true;
+				if (!assetRoots.workshop.ContainsKey(id))
+					assetRoots.workshop[id] = true;
 			} 
 
 			// Order matters: base assets, then workshop folders, then explicit sources, then the
 			// autopatch folder last, so later entries can override earlier ones.
-			foreach (var id in tmp.workshop)
+			foreach (var id in assetRoots.workshop)
 				if (id.Value)
 					configData.assetDirectories.Add(Path.GetFullPath(Path.Combine(workPath, id.Key)));
-			foreach (var path1 in sources)
-				configData.assetDirectories.Add(path1);
+			foreach (var source in sources)
+				configData.assetDirectories.Add(source);
 
 			var autopatchmodel = new List<AutoPatch>();
 			var patcher = new AutoPatch()
@@ -239,7 +239,7 @@ namespace StarBound.API
 				JsonSerializer serializer = new JsonSerializer();
 				var instancedatas = (InstanceModel)serializer.Deserialize(file, typeof(InstanceModel));
 				// Any "inst:/" source makes the instance's own mods folder the mod path.
-				bool usingLocalMods = instancedatas.assetSources.Any(pathel => pathel.ToString().Contains("inst:/"));
+				bool usingLocalMods = instancedatas.assetSources.Any(source => source.ToString().Contains("inst:/"));
 				return usingLocalMods
 					? Path.Combine(Path.GetDirectoryName(path), "mods")
 					: Path.Combine(_configService.CurrentConfig.StarboundPath, "mods");
@@ -259,8 +259,7 @@ namespace StarBound.API
 			{
 				JsonSerializer serializer = new JsonSerializer();
 				var instancedatas = (InstanceModel) serializer.Deserialize(file, typeof(InstanceModel));
-				InstanceModel instancedata = instancedatas;
-				var savePath = instancedata.savePath ?? "inst:/storage/";
+				var savePath = instancedatas.savePath ?? "inst:/storage/";
 
 				if (savePath.Contains("inst:/"))
 				{
@@ -287,9 +286,7 @@ namespace StarBound.API
 			using (StreamReader file = File.OpenText(path))
 			{
 				JsonSerializer serializer = new JsonSerializer();
-				var instancedatas = (InstanceModel) serializer.Deserialize(file, typeof(InstanceModel));
-				InstanceModel instancedata = instancedatas;
-				return instancedata;
+				return (InstanceModel) serializer.Deserialize(file, typeof(InstanceModel));
 			}
 		}
 

@@ -68,20 +68,20 @@ namespace StarBound.ViewModels
             }
             // Colours are assigned before sorting, so a button's colour follows directory
             // enumeration order rather than ordre.
-            return list = list.OrderBy(item => item.ordre).ToList();
+            return list.OrderBy(item => item.ordre).ToList();
         }
 
         /// <summary>
         /// Builds the path to the instance's instance.json inside its folder.
         /// </summary>
-        private string GetPathInstance(string day)
+        private string GetPathInstance(string name)
         {
-            return Path.Combine(DirectoryManagement.GetInstanceDirectory, day, "instance.json");
+            return Path.Combine(DirectoryManagement.GetInstanceDirectory, name, "instance.json");
         }
 
-        public async Task<bool> LogsInstance(string day)
+        public async Task<bool> LogsInstance(string name)
         {
-            if (await CheckInstance(day))
+            if (await CheckInstance(name))
             {
                 // Each action shows the "not found" error and returns false when the config check
                 // fails.
@@ -90,7 +90,7 @@ namespace StarBound.ViewModels
                     await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "Starbound"), _t.GetTranslatte("Starbound/NotFound"));
                     return false;
                 }
-                var file = _instance.GetLogPath(GetPathInstance(day));
+                var file = _instance.GetLogPath(GetPathInstance(name));
                 if (!Directory.Exists(file))
                 {
                     Directory.CreateDirectory(file);
@@ -101,30 +101,30 @@ namespace StarBound.ViewModels
             return true;
         }
 
-        public async Task<bool> StartInstance(string day)
+        public async Task<bool> StartInstance(string name)
         {
-            if (await CheckInstance(day))
+            if (await CheckInstance(name))
             {
                 if (!await _configService.CheckCOnfig())
                 {
                     await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "Starbound"), _t.GetTranslatte("Starbound/NotFound"));
                     return false;
                 }
-                await _instance.GenerateConfig(GetPathInstance(day));
+                await _instance.GenerateConfig(GetPathInstance(name));
             }
             return true;
         }
 
-        public async Task<bool> GotoModPlayer(string day)
+        public async Task<bool> GotoModPlayer(string name)
         {
-            if (await CheckInstance(day))
+            if (await CheckInstance(name))
             {
                 if (!await _configService.CheckCOnfig())
                 {
                     await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "Starbound"), _t.GetTranslatte("Starbound/NotFound"));
                     return false;
                 }
-                var file = _instance.GetModPath(GetPathInstance(day));
+                var file = _instance.GetModPath(GetPathInstance(name));
                 // The mod folder is created if it is missing, so the explorer always has a folder
                 // to open.
                 if (!Directory.Exists(file))
@@ -137,17 +137,17 @@ namespace StarBound.ViewModels
             return true;
         }
 
-        public async Task<bool> GotoPlayerFolder(string day)
+        public async Task<bool> GotoPlayerFolder(string name)
         {
             // Like its siblings, nothing is opened while the instance check blocks.
-            if (!await CheckInstance(day))
+            if (!await CheckInstance(name))
                 return true;
             if (!await _configService.CheckCOnfig())
             {
                 await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "Starbound"), _t.GetTranslatte("Starbound/NotFound"));
                 return false;
             }
-            var file = _instance.GetSavePath(GetPathInstance(day));
+            var file = _instance.GetSavePath(GetPathInstance(name));
             if (!Directory.Exists(file))
             {
                 Directory.CreateDirectory(file);

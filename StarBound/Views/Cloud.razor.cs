@@ -121,7 +121,7 @@ namespace StarBound.Views
             foreach (var backup in GetBAckupName())
             {
                 builder.OpenElement(47, "option");
-                builder.AddAttribute(48, "value", (object)backup.Value);
+                builder.AddAttribute(48, "value", backup.Value);
                 builder.AddContent(49, backup.Key);
                 builder.CloseElement();
             }

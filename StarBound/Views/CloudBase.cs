@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using Easy.MessageHub;
 using Core.Api;
-using System.Net.NetworkInformation;
 
 namespace StarBound.Views
 {
@@ -90,7 +89,7 @@ namespace StarBound.Views
         /// <summary>
         /// Runs on a timer thread, so the re-render is marshalled back through InvokeAsync.
         /// </summary>
-        private async void OnTimedEvent(Object source, ElapsedEventArgs e)
+        private async void OnTimedEvent(object source, ElapsedEventArgs e)
         {
             if (!string.IsNullOrEmpty(_configService.CurrentConfig.token))
             {
@@ -100,7 +99,7 @@ namespace StarBound.Views
                 {
                     _nav.NavigateTo("/login");
                 }
-                await InvokeAsync(new Action(() => { StateHasChanged(); }));
+                await InvokeAsync(() => { StateHasChanged(); });
             }
         }
 
