@@ -54,7 +54,7 @@ namespace Terraria.ViewModel
             {
                 if (!Directory.Exists(destFolder + directory.Name))
                 {
-                    if (!Toolkit.SymLinkDirectory.CreateSymlink(directory, destFolder + directory.Name))
+                    if (!directory.CreateSymlink(destFolder + directory.Name))
                     {
                         return false;
                     }
@@ -66,7 +66,7 @@ namespace Terraria.ViewModel
             {
                 if (!File.Exists(destFolder + file.Name))
                 {
-                    if (!Toolkit.SymLinkDirectory.CreateSymlink(file, destFolder + file.Name))
+                    if (!file.CreateSymlink(destFolder + file.Name))
                     {
                         return false;
                     }
@@ -82,7 +82,7 @@ namespace Terraria.ViewModel
         /// </summary>
         private async Task UpdateTmloadder ()
         {
-            GithubRelease rel = NetworkManager.GetReleases.GetLatestReleaseGitAPI("modpack-publisher", "TML-Modpack");
+            GithubRelease rel = GetReleases.GetLatestReleaseGitAPI("modpack-publisher", "TML-Modpack");
             using WebClient wb = new WebClient();
 
             if (rel.Assets.Count != 1)
@@ -90,23 +90,23 @@ namespace Terraria.ViewModel
                 return;
             }
 
-            foreach (Asset assets in rel.Assets)
+            foreach (Asset asset in rel.Assets)
             {
-                string path = Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/" + assets.Name;
+                string path = DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/" + asset.Name;
                 if (!_configService.CurrentConfig.UpdateDate.ContainsKey("tModLoader"))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
+                    await wb.DownloadFileTaskAsync(asset.DownloadUrl, path);
                     // A file whose SHA256 differs from the asset digest is deleted and not
                     // unpacked; the release is recorded only once its file checks out.
-                    if (!Verif_hash.check(assets.Digest, path, "SHA256"))
+                    if (!Verif_hash.check(asset.Digest, path, "SHA256"))
                     {
                         File.Delete(path);
                         return;
                     }
                     _configService.CurrentConfig.UpdateDate.Add("tModLoader", rel.UpdatedAt);
                     _configService.SetConfig();
-                    await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/", Path.GetFileNameWithoutExtension(path));
+                    await Decompression.UnzipFileAsync(path, DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/", Path.GetFileNameWithoutExtension(path));
                     return;   
                 }
                 if (_configService.CurrentConfig.UpdateDate["tModLoader"] == rel.UpdatedAt)
@@ -115,15 +115,15 @@ namespace Terraria.ViewModel
                 }
                 
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                await wb.DownloadFileTaskAsync(assets.DownloadUrl, path);
-                if (!Verif_hash.check(assets.Digest, path, "SHA256"))
+                await wb.DownloadFileTaskAsync(asset.DownloadUrl, path);
+                if (!Verif_hash.check(asset.Digest, path, "SHA256"))
                 {
                     File.Delete(path);
                     return;
                 }
                 _configService.CurrentConfig.UpdateDate["tModLoader"] = rel.UpdatedAt;
                 _configService.SetConfig();
-                await Decompression.UnzipFileAsync(path, Core.API.DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path));
+                await Decompression.UnzipFileAsync(path, DirectoryManagement.GetCacheDirectory + "DataMod/File/ModPack/",Path.GetFileNameWithoutExtension(path));
 
             }
         }
@@ -246,9 +246,7 @@ namespace Terraria.ViewModel
 
             if (!string.IsNullOrEmpty(installFolder))
             {
-                ProcessManager pb = new ProcessManager("");
-                
-                pb = new ProcessManager(installFolder);
+                ProcessManager pb = new ProcessManager(installFolder);
                         
                 await pb.WaitStart();
             }
