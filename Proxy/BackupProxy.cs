@@ -30,7 +30,7 @@ namespace Proxy
                 string content = await response.Content.ReadAsStringAsync();
                 // Property names must match the JSON keys exactly, since no serializer options are
                 // passed.
-                List<BackupModel> models = JsonSerializer.Deserialize<List<BackupModel>>(content, (JsonSerializerOptions)null);
+                List<BackupModel> models = JsonSerializer.Deserialize<List<BackupModel>>(content);
                 return models;
             }
             return null;

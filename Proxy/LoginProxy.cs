@@ -38,7 +38,7 @@ namespace Proxy
             if (!response.IsSuccessStatusCode)
                 return null;
             string result = await response.Content.ReadAsStringAsync();
-            TokenModel model = JsonSerializer.Deserialize<TokenModel>(result, (JsonSerializerOptions)null);
+            TokenModel model = JsonSerializer.Deserialize<TokenModel>(result);
             return model.token;
         }
 

@@ -26,7 +26,7 @@ namespace Proxy
             HttpResponseMessage response = await this._client.GetAsync(ApiUrl.URL+"v2/Serveur/");
             if (response.IsSuccessStatusCode) {
                 string content = await response.Content.ReadAsStringAsync();
-                InfoServerModels models = JsonSerializer.Deserialize<InfoServerModels>(content, (JsonSerializerOptions)null);
+                InfoServerModels models = JsonSerializer.Deserialize<InfoServerModels>(content);
                 return models;
             }
             // Null means the request failed; a success with zero load still returns a model.

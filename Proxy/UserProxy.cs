@@ -82,7 +82,7 @@ namespace Proxy
             HttpResponseMessage response = await this._client.GetAsync(ApiUrl.URL+"v2/user");
             if (response.IsSuccessStatusCode) {
                 string content = await response.Content.ReadAsStringAsync();
-                List<InfoUserModel> models = JsonSerializer.Deserialize<List<InfoUserModel>>(content, (JsonSerializerOptions)null);
+                List<InfoUserModel> models = JsonSerializer.Deserialize<List<InfoUserModel>>(content);
                 return models;
             }
             return null;
@@ -95,7 +95,7 @@ namespace Proxy
             HttpResponseMessage response = await this._client.GetAsync(ApiUrl.URL+"v2/user/username");
             if (response.IsSuccessStatusCode) {
                 string content = await response.Content.ReadAsStringAsync();
-                InfoUserModel model = JsonSerializer.Deserialize<InfoUserModel>(content, (JsonSerializerOptions)null);
+                InfoUserModel model = JsonSerializer.Deserialize<InfoUserModel>(content);
                 return model;
             }
             return null;
