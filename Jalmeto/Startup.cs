@@ -125,7 +125,7 @@ namespace Jalmeto
         public async void ElectronBootstrap(IHostApplicationLifetime lifetime, Translattor translattor, IConfigService config)
         {
             var webPreferences = new WebPreferences { NodeIntegration = true, ContextIsolation = false };
-            var x = await Electron.WindowManager.CreateWindowAsync(new BrowserWindowOptions
+            var browserWindow = await Electron.WindowManager.CreateWindowAsync(new BrowserWindowOptions
             {
                 MinWidth = 700,
                 MinHeight = 500,
@@ -134,7 +134,6 @@ namespace Jalmeto
                 Frame = true
             });
 
-            var browserWindow = x;
             // The instance is not kept; it is created here only after the hub has been stored.
             new Download(_hub, config);
 

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using System;
 using System.Threading.Tasks;
@@ -11,60 +12,60 @@ namespace Jalmeto.Shared
     /// </summary>
     public class NavMenu : ComponentBase
     {
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenElement(0, "nav");
-            __builder.AddAttribute(1, "class", "style-scrollbar col-4 col-sm-4 col-md-2 d-sm-block sidebar");
-            __builder.OpenElement(2, "ul");
-            __builder.AddAttribute(3, "class", "nav nav-pills flex-column");
-            __builder.OpenElement(4, "li");
-            __builder.AddAttribute(5, "class", "nav-item");
-            __builder.OpenElement(6, "a");
+            builder.OpenElement(0, "nav");
+            builder.AddAttribute(1, "class", "style-scrollbar col-4 col-sm-4 col-md-2 d-sm-block sidebar");
+            builder.OpenElement(2, "ul");
+            builder.AddAttribute(3, "class", "nav nav-pills flex-column");
+            builder.OpenElement(4, "li");
+            builder.AddAttribute(5, "class", "nav-item");
+            builder.OpenElement(6, "a");
             // The comparison is exact string equality, so a query string, a fragment or a trailing
             // slash makes no link active.
-            __builder.AddAttribute(7, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString() ? "nav-link active" : "nav-link");
-            __builder.AddAttribute(8, "href", "/");
-            __builder.AddMarkupContent(9, "<img class=\"img-fluid rounded-circle\" src=\"assets/starbound.png\" alt=\"starbound\">\r\n        Starbound");
+            builder.AddAttribute(7, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString() ? "nav-link active" : "nav-link");
+            builder.AddAttribute(8, "href", "/");
+            builder.AddMarkupContent(9, "<img class=\"img-fluid rounded-circle\" src=\"assets/starbound.png\" alt=\"starbound\">\r\n        Starbound");
             // The active link carries the screen-reader "(current)" text.
             if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("").ToString())
-                __builder.AddMarkupContent(10, Current);
-            __builder.CloseElement();
-            __builder.CloseElement();
-            __builder.AddMarkupContent(11, "\r\n    ");
-            __builder.OpenElement(12, "li");
-            __builder.AddAttribute(13, "class", "nav-item");
-            __builder.OpenElement(14, "a");
-            __builder.AddAttribute(15, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString() ? "nav-link active" : "nav-link");
-            __builder.AddAttribute(16, "href", "/terraria");
-            __builder.AddMarkupContent(17, "<img class=\"img-fluid rounded-circle\" src=\"assets/terraria.png\" alt=\"terraria\">\r\n        Terraria");
+                builder.AddMarkupContent(10, Current);
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.AddMarkupContent(11, "\r\n    ");
+            builder.OpenElement(12, "li");
+            builder.AddAttribute(13, "class", "nav-item");
+            builder.OpenElement(14, "a");
+            builder.AddAttribute(15, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString() ? "nav-link active" : "nav-link");
+            builder.AddAttribute(16, "href", "/terraria");
+            builder.AddMarkupContent(17, "<img class=\"img-fluid rounded-circle\" src=\"assets/terraria.png\" alt=\"terraria\">\r\n        Terraria");
             if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("terraria").ToString())
-                __builder.AddMarkupContent(32, Current);
-            __builder.CloseElement();
-            __builder.CloseElement();
-            __builder.AddMarkupContent(18, "\r\n    ");
-            __builder.OpenElement(19, "li");
-            __builder.AddAttribute(20, "class", "nav-item");
-            __builder.OpenElement(21, "a");
-            __builder.AddAttribute(22, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString() ? "nav-link active" : "nav-link");
-            __builder.AddAttribute(23, "href", "/cloud");
-            __builder.AddMarkupContent(24, "<img class=\"img-fluid rounded-circle\" src=\"assets/cloud.png\" alt=\"cloud\">\r\n        Cloud");
+                builder.AddMarkupContent(32, Current);
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.AddMarkupContent(18, "\r\n    ");
+            builder.OpenElement(19, "li");
+            builder.AddAttribute(20, "class", "nav-item");
+            builder.OpenElement(21, "a");
+            builder.AddAttribute(22, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString() ? "nav-link active" : "nav-link");
+            builder.AddAttribute(23, "href", "/cloud");
+            builder.AddMarkupContent(24, "<img class=\"img-fluid rounded-circle\" src=\"assets/cloud.png\" alt=\"cloud\">\r\n        Cloud");
             if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("cloud").ToString())
-                __builder.AddMarkupContent(33, Current);
-            __builder.CloseElement();
-            __builder.CloseElement();
-            __builder.AddMarkupContent(25, "\r\n    ");
-            __builder.OpenElement(26, "li");
-            __builder.AddAttribute(27, "class", "nav-item");
-            __builder.OpenElement(28, "a");
-            __builder.AddAttribute(29, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString() ? "nav-link active" : "nav-link");
-            __builder.AddAttribute(30, "href", "/ycl");
-            __builder.AddMarkupContent(31, "<img class=\"img-fluid rounded-circle\" src=\"assets/ycl.png\" alt=\"ygopromulti\">\r\n        Ygopro Multi");
+                builder.AddMarkupContent(33, Current);
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.AddMarkupContent(25, "\r\n    ");
+            builder.OpenElement(26, "li");
+            builder.AddAttribute(27, "class", "nav-item");
+            builder.OpenElement(28, "a");
+            builder.AddAttribute(29, "class", MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString() ? "nav-link active" : "nav-link");
+            builder.AddAttribute(30, "href", "/ycl");
+            builder.AddMarkupContent(31, "<img class=\"img-fluid rounded-circle\" src=\"assets/ycl.png\" alt=\"ygopromulti\">\r\n        Ygopro Multi");
             if (MyNavigationManager.Uri == MyNavigationManager.ToAbsoluteUri("ycl").ToString())
-                __builder.AddMarkupContent(34, Current);
-            __builder.CloseElement();
-            __builder.CloseElement();
-            __builder.CloseElement();
-            __builder.CloseElement();
+                builder.AddMarkupContent(34, Current);
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.CloseElement();
         }
 
         /// <summary>
