@@ -54,7 +54,6 @@ namespace Core.API
 
                         if (!FileName.ToLower().Contains(fileNameContains))
                         {
-                            string.Format(_trans.GetTranslatte("Error/notFound"), name);
                             // A wrong pick shows an error and the loop reopens the dialog.
                             Electron.Dialog.ShowErrorBox(string.Format(_trans.GetTranslatte("Error/notFound"), name), string.Format(_trans.GetTranslatte("Error/ExenotFound"), name));
                         }

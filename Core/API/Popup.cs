@@ -50,8 +50,7 @@ namespace Core.API
             }
 
             // The warning dialog's boolean answer is returned unchanged to the caller.
-            var ConfirmModel = new AskWarning(_hub);
-            return await ConfirmModel.ShowMessage(string.Format(_trans.GetTranslatte("Error/notFound"), "Starbound"), mes);
+            return await new AskWarning(_hub).ShowMessage(string.Format(_trans.GetTranslatte("Error/notFound"), "Starbound"), mes);
         }
     }
 }
