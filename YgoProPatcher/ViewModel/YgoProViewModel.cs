@@ -56,7 +56,7 @@ namespace YgoProPatcher.ViewModel
             // macOS the path is an app bundle directory, hence the directory check.
             if (!File.Exists(path) && !Directory.Exists(path) || string.IsNullOrEmpty(path))
             {
-                await new Error(_hub).ShowMessage($"{string.Format(_t.GetTranslatte("Error/notFound"), "EDOPro")}", _t.GetTranslatte("YCL/NotFound"));
+                await new Error(_hub).ShowMessage(string.Format(_t.GetTranslatte("Error/notFound"), "EDOPro"), _t.GetTranslatte("YCL/NotFound"));
 
                 return false;
             }
